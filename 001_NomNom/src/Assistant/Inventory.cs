@@ -1,0 +1,39 @@
+using Newtonsoft.Json;
+
+namespace NomNom.Assistant;
+
+public class Inventory
+{
+    [JsonProperty("name")]
+    public string Name
+    {
+        get; set;
+    }
+
+    /// <summary>
+    /// A JSON null is skipped, which leaves the enum at its default, Unknown.
+    /// </summary>
+    [JsonProperty("type", NullValueHandling = NullValueHandling.Ignore)]
+    public NomNom.Enums.AssistantInventoryTypeEnum Type
+    {
+        get; set;
+    }
+
+    [JsonProperty("subType", NullValueHandling = NullValueHandling.Ignore)]
+    public NomNom.Enums.AssistantSubInventoryTypeEnum SubType
+    {
+        get; set;
+    }
+
+    [JsonProperty("slots")]
+    public Slot[] Slots
+    {
+        get; set;
+    }
+
+    /// <summary>
+    /// Never serialized; every inventory starts selected.
+    /// </summary>
+    [JsonIgnore]
+    public bool IsSelected { get; set; } = true;
+}

@@ -1,0 +1,34 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+
+namespace NomNom.Views;
+
+/// <summary>
+/// Interaction logic for AssistantTransferDialog.xaml
+/// </summary>
+public partial class AssistantTransferDialog : UserControl
+{
+	#region PUBLIC
+
+	#region CONSTRUCTORS
+
+	/// <summary>
+	/// Initializes a new instance of the <see cref="AssistantTransferDialog"/> class.
+	/// </summary>
+	public AssistantTransferDialog()
+	{
+		StaticI18N.RegisterFrameworkElement(this);
+
+		this.InitializeComponent();
+	}
+
+	private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
+	{
+		Global.OpenInWebBrowser(e.Uri.ToString());
+		e.Handled = true;
+	}
+
+	#endregion
+	#endregion
+}

@@ -1,0 +1,18 @@
+using NomNom.Models;
+using NomNom.ViewModels;
+using System.Windows.Controls;
+using System.Windows;
+
+namespace NomNom.Views;
+
+/// <summary>
+/// Interaction logic for EditorSaveCatalogueView.xaml
+/// </summary>
+public partial class EditorSaveCatalogueView : UserControl
+{
+    public EditorSaveCatalogueView()
+    {
+        StaticI18N.RegisterFrameworkElement(this);
+        InitializeComponent();
+    }
+}
