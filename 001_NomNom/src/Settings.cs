@@ -176,6 +176,8 @@ public static class Settings
 		{
 			Properties.Settings.Default["ModeAdvanced"] = value;
 			Properties.Settings.Default.Save();
+
+			Global.EventAgregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeAdvanced));
 		}
 	}
 
@@ -248,6 +250,8 @@ public static class Settings
 		{
 			Properties.Settings.Default["ModeRestriction"] = value.Humanize();
 			Properties.Settings.Default.Save();
+
+			Global.EventAgregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeRestriction));
 		}
 	}
 
@@ -625,6 +629,8 @@ public static class Settings
 	{
 		if (File.Exists(LegacyFile))
 		{
+			// The legacy file is read from its own folder, not from the new one ApplyProvider has set.
+			PortableSettingsProviderBase.SettingsDirectory = Path.GetDirectoryName(LegacyFile)!;
 			PortableSettingsProvider.ApplyProvider(Properties.Settings.Default);
 
 			var welcomeFlag = WelcomeFlag;
