@@ -7,4 +7,10 @@ namespace NomNom.Enums;
 public enum FrigateTraitStrengthEnum
 {
     Primary,
+    Small,
+    Medium,
+    Large,
+    NegativeSmall,
+    NegativeMedium,
+    NegativeLarge,
 }

@@ -6,4 +6,10 @@ namespace NomNom.Enums;
 /// </summary>
 public enum SettlementStatStrengthEnum
 {
+    Small,
+    Medium,
+    Large,
+    NegativeSmall,
+    NegativeMedium,
+    NegativeLarge,
 }

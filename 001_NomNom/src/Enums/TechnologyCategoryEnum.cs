@@ -2,7 +2,8 @@ namespace NomNom.Enums;
 
 /// <summary>
 /// None is the default owner of inventories and items. Names double as translation keys
-/// (InventoryChest); the numbers are not used.
+/// (InventoryChest); the numbers are not used. Maintenance owns the portal glyphs and other
+/// technology that no inventory takes; ItemWrapper.IsLearnable skips it, glyphs aside.
 /// </summary>
 public enum TechnologyCategoryEnum
 {
@@ -25,4 +26,5 @@ public enum TechnologyCategoryEnum
     Cooking,
     Salvage,
     Settlement,
+    Maintenance,
 }

@@ -6,4 +6,6 @@ namespace NomNom.Enums;
 public enum TechnologyRarityEnum
 {
     Always,
+    Normal,
+    Rare,
 }

@@ -26,4 +26,15 @@ public static class IntegerExtension
     {
         return new BitArray(new[] { self });
     }
+
+    /// <summary>
+    /// The reverse of ToBitArray: bit 0 is the least significant bit.
+    /// </summary>
+    public static int ToInteger(this BitArray self)
+    {
+        var result = new int[1];
+        self.CopyTo(result, 0);
+
+        return result[0];
+    }
 }

@@ -226,7 +226,7 @@ public class InventorySlot : ModelsBase
             if (IsTechnology)
             {
                 // In Survival mode, technology of rarity Always is always locked.
-                if (Settings.ModeRestriction == ModeRestrictionEnum.Survival && (Item.Data as Technology)!.Rarity == TechnologyRarityEnum.Always)
+                if (Settings.ModeRestriction == RestrictionModeEnum.Survival && (Item.Data as Technology)!.Rarity == TechnologyRarityEnum.Always)
                 {
                     return true;
                 }

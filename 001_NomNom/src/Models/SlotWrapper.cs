@@ -134,7 +134,7 @@ namespace NomNom.Models
             CustomName = _mostRecent?.Data.SaveName ?? string.Empty;
             DisplayGameMode = StaticI18N.GetTranslation($"GAMEMODE_{mode}");
 
-            if ((_mostRecent?.Data.HasActiveExpedition ?? false) && _mostRecent?.Data.ActiveContext == SaveContextQueryEnum.EXPEDITION)
+            if ((_mostRecent?.Data.HasActiveExpedition ?? false) && _mostRecent?.Data.ActiveContext == SaveContextQueryEnum.Expedition)
             {
                 var seasonNum = _mostRecent.Season.GetActualNumber();
 

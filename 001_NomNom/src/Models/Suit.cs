@@ -26,6 +26,11 @@ namespace NomNom.Models
         /// </summary>
         private static JObject JObject => Global.SaveContainer.GetJsonObject();
 
+        public Suit()
+        {
+            FillInventories();
+        }
+
         //
         // Energy
         //
@@ -36,7 +41,7 @@ namespace NomNom.Models
             set {
                 // The assignment expression yields the new token, which is then passed on as the
                 // changed value; notification follows the write.
-                OnSetSaveProperty(JObject[Global.SaveContainerContext]!["PlayerStateData"]!["Energy"]! = value);
+                OnSetSaveProperty(JObject[Global.SaveContainerContext]!["PlayerStateData"]!["Energy"] = value);
                 RaisePropertyChanged(nameof(Energy));
             }
         }
@@ -48,7 +53,7 @@ namespace NomNom.Models
         public int Health {
             get => JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.Health")!.Value<int>();
             set {
-                OnSetSaveProperty(JObject[Global.SaveContainerContext]!["PlayerStateData"]!["Health"]! = value);
+                OnSetSaveProperty(JObject[Global.SaveContainerContext]!["PlayerStateData"]!["Health"] = value);
                 RaisePropertyChanged(nameof(Health));
             }
         }
@@ -106,7 +111,7 @@ namespace NomNom.Models
         public int Shield {
             get => JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.Shield")!.Value<int>();
             set {
-                OnSetSaveProperty(JObject[Global.SaveContainerContext]!["PlayerStateData"]!["Shield"]! = value);
+                OnSetSaveProperty(JObject[Global.SaveContainerContext]!["PlayerStateData"]!["Shield"] = value);
                 RaisePropertyChanged(nameof(Shield));
             }
         }

@@ -107,7 +107,7 @@ namespace NomNom.Models
             get => _isBaseBuliding ? Type : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].Name")?.Value<string>() ?? string.Empty;
             set {
                 // The name is adjusted by IRenamable before it is stored.
-                var token = JObject[Global.SaveContainerContext]!["PlayerStateData"]!["TeleportEndpoints"]![_index]!["Name"]! = ((IRenamable)this).AdjustName(value);
+                var token = JObject[Global.SaveContainerContext]!["PlayerStateData"]!["TeleportEndpoints"]![_index]!["Name"] = ((IRenamable)this).AdjustName(value);
 
                 // DisplayName embeds Name, so it is rebuilt before listeners are notified.
                 SetInternationalizationProperties();

@@ -974,6 +974,12 @@ namespace NomNom.Properties {
             }
         }
         
+        internal static string UriCommunityMission {
+            get {
+                return ResourceManager.GetString("UriCommunityMission", resourceCulture);
+            }
+        }
+        
         internal static string UriCrashEmail {
             get {
                 return ResourceManager.GetString("UriCrashEmail", resourceCulture);

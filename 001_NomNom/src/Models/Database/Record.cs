@@ -8,7 +8,7 @@ using NomNom.Enums;
 
 namespace NomNom.Models.Database
 {
-    public class Record
+    public class Record : IDatabase
     {
         [JsonProperty("Galaxies")]
         public Galaxy[] Galaxies { get; set; }
