@@ -226,6 +226,7 @@ namespace NomNom
                 else if (stringIsXbox) platform = PlatformEnum.Microsoft;
                 else if (stringIsPlaystation) platform = PlatformEnum.Playstation;
                 else if (stringIsSteam) platform = PlatformEnum.Steam;
+                else if (stringIsSwitch) platform = PlatformEnum.Switch;
 
                 libNOM.io.Global.Convert.ToSaveFile( new FileInfo( argInput ), platform, argOutput );
             }

@@ -152,6 +152,8 @@ public static class Settings
 		{
 			Properties.Settings.Default["MaxBackupCount"] = value;
 			Properties.Settings.Default.Save();
+
+			libNOM.io.PlatformFolder.MaxBackupCount = value;
 		}
 	}
 

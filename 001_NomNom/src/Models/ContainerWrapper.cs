@@ -94,9 +94,10 @@ namespace NomNom.Models
         public bool IsBackup => Data.IsBackup;
 
         /// <summary>
-        /// Both conditions must hold. Load does nothing for a container that fails either one.
+        /// Saves of every version are compatible, as the models keep branches for older ones. Load
+        /// does nothing for a container that is not.
         /// </summary>
-        public bool IsCompatible => Data.IsCompatible && Data.IsVersion450Omega;
+        public bool IsCompatible => Data.IsCompatible;
 
         public bool IsSynced { get => Data.IsSynced; private set { Data.IsSynced = value; RaisePropertyChanged(); } }
 

@@ -120,7 +120,7 @@ namespace NomNom.Models
             return Containers.Where(c => c.Exists).OrderByDescending(c => c.LastModifiedTime).FirstOrDefault();
         }
 
-        private IEnumerable<(IContainer destination, IContainer source)> GetOperationData(int destinationIndex)
+        private IEnumerable<(IContainer Source, IContainer Destination)> GetOperationData(int destinationIndex)
         {
             return _platform.Data.GetSaveContainers()
                 .Where(i => i.SlotIndex == destinationIndex)
@@ -158,7 +158,8 @@ namespace NomNom.Models
 
         private void InitializeSaveContainers()
         {
-            foreach (var save in _platform.Data.GetSaveContainers().Where(i => i.SlotIndex == Index))
+            // Containers already wrapped are kept, so a Refresh adds neither wrappers nor callbacks twice.
+            foreach (var save in _platform.Data.GetSaveContainers().Where(i => i.SlotIndex == Index && Containers.All(c => c.Data != i)))
             {
                 var container = new ContainerWrapper(save);
                 container.Data.PropertiesChangedCallback += () =>
@@ -189,6 +190,7 @@ namespace NomNom.Models
         public void Refresh()
         {
             InitializeSaveContainers();
+            _mostRecent = GetMostRecentContainer();
             SetInternationalizationProperties();
         }
 
