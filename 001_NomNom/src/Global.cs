@@ -90,6 +90,24 @@ namespace NomNom
             return _communityMission.Value;
         }
 
+        /// <summary>
+        /// Sends the inventories (JSON) to the companion app's server and gives the code it answers; null when it cannot
+        /// be reached or refuses them.
+        /// </summary>
+        public static string? PostAssistantInventory( string json )
+        {
+            try
+            {
+                using var client = new RestClient( new RestClientOptions( Properties.Resources.UriAssistantInventory ) { Timeout = TimeSpan.FromSeconds( 10 ) } );
+
+                return client.Post( new RestRequest().AddStringBody( json, ContentType.Json ) ).Content;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
         private static IDictionary<string, ItemWrapper> CreateItems( Record database )
         {
             return database.Products.Values.Select( p => new ItemWrapper( p ) )

@@ -1,8 +1,9 @@
 using Newtonsoft.Json;
+using Prism.Mvvm;
 
 namespace NomNom.Assistant;
 
-public class Inventory
+public class Inventory : BindableBase
 {
     [JsonProperty("name")]
     public string Name
@@ -32,8 +33,13 @@ public class Inventory
     }
 
     /// <summary>
-    /// Never serialized; every inventory starts selected.
+    /// Never serialized; every inventory starts selected. A change is told, so that the dialog can tell whether any is left.
     /// </summary>
     [JsonIgnore]
-    public bool IsSelected { get; set; } = true;
+    public bool IsSelected
+    {
+        get => _isSelected;
+        set => SetProperty(ref _isSelected, value);
+    }
+    private bool _isSelected = true;
 }

@@ -974,6 +974,12 @@ namespace NomNom.Properties {
             }
         }
         
+        internal static string UriAssistantInventory {
+            get {
+                return ResourceManager.GetString("UriAssistantInventory", resourceCulture);
+            }
+        }
+        
         internal static string UriCommunityMission {
             get {
                 return ResourceManager.GetString("UriCommunityMission", resourceCulture);

@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using Humanizer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Resources = NomNom.Properties.Resources;
 
 namespace NomNom.ViewModels;
 
@@ -72,7 +73,7 @@ public class AssistantTransferDialogViewModel : DialogBase
         RestartTimer();
 
         ReturnedCode = request.Trim('"');
-        _state++;
+        _state = 1;
         RaisePropertyChanged(nameof(IsStateSelection));
         RaisePropertyChanged(nameof(IsStateReturn));
     }
@@ -84,6 +85,7 @@ public class AssistantTransferDialogViewModel : DialogBase
         SetInternationalizationProperties();
 
         FillInventories();
+        foreach (var inventory in Inventories) inventory.PropertyChanged += (_, _) => SendRequestCommand.RaiseCanExecuteChanged();
 
         SendRequestCommand.RaiseCanExecuteChanged();
     }
@@ -149,11 +151,18 @@ public class AssistantTransferDialogViewModel : DialogBase
             var name = vehicle.SelectToken("Name").Value<string>();
             var type = index.DenumerateTo<VehicleTypeEnum>();
             if (type == VehicleTypeEnum.Hovercraft) continue;
+            var assistantType = type switch
+            {
+                VehicleTypeEnum.Truck => AssistantInventoryTypeEnum.Colossus,
+                VehicleTypeEnum.Submarine => AssistantInventoryTypeEnum.Nautilon,
+                VehicleTypeEnum.Mech => AssistantInventoryTypeEnum.Minotaur,
+                _ => AssistantInventoryTypeEnum.Unknown,
+            };
 
             inventoryDefinitions.Add(
                 (
                     string.IsNullOrEmpty(name) ? type.Humanize() : name,
-                    type.Humanize().DehumanizeToString<AssistantInventoryTypeEnum>(),
+                    assistantType,
                     (AssistantSubInventoryTypeEnum)(Global.SaveContainer.IsVersion400Waypoint ? 2 : 1),
                     $"{vehicle.Path}.Inventory"
                 )
@@ -164,7 +173,7 @@ public class AssistantTransferDialogViewModel : DialogBase
                 inventoryDefinitions.Add(
                     (
                         string.IsNullOrEmpty(name) ? type.Humanize() : name,
-                        type.Humanize().DehumanizeToString<AssistantInventoryTypeEnum>(),
+                        assistantType,
                         AssistantSubInventoryTypeEnum.Tech,
                         $"{vehicle.Path}.Inventory_TechOnly"
                     )

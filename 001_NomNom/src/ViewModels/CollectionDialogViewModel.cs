@@ -1,5 +1,6 @@
 using libNOM.collect;
 using libNOM.io.Enums;
+using NomNom.Extensions;
 using NomNom.Interfaces;
 using Ookii.Dialogs.Wpf;
 using Prism.Commands;
@@ -43,6 +44,7 @@ public class CollectionDialogViewModel : DialogBase, IInternationalization
             "Frigate" => "Frigate (*.flt)|*.flt",
             "Place" => "Place (*.plc)|*.plc",
             "Settlement" => "Settlement (*.stl)|*.stl",
+            "Base" => "Base (*.bse)|*.bse",
             _ => null
         };
 
@@ -58,82 +60,100 @@ public class CollectionDialogViewModel : DialogBase, IInternationalization
         {
             case "Outfit":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_OUTFIT, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_OUTFIT).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.OutfitCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.OutfitCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
 
             case "Starship":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_STARSHIP, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_STARSHIP).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.StarshipCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.StarshipCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
 
             case "SquadronPilot":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_SQUADRON, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_SQUADRON).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.SquadronPilotCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.SquadronPilotCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
 
             case "Weapon":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_WEAPON, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_WEAPON).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.WeaponCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.WeaponCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
 
             case "Vehicle":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_VEHICLE, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_VEHICLE).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.VehicleCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.VehicleCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
 
             case "Companion":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_COMPANION, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_COMPANION).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.CompanionCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.CompanionCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
 
             case "Freighter":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_FREIGHTER, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_FREIGHTER).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.FreighterCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.FreighterCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
 
             case "Frigate":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_FRIGATE, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_FRIGATE).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.FrigateCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.FrigateCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
 
             case "Settlement":
                 {
-                    var path = Path.Join(Global.PATH_COLLECTION_SETTLEMENT, file.Name);
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_SETTLEMENT).FullName, file.Name);
                     if (file.FullName != path) File.Copy(file.FullName, path, true);
-                    Global.SettlementCollection.AddOrUpdate(path, out var item);
-                    Collection.Add(item);
+                    if (Global.SettlementCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
+                    break;
+                }
+
+            case "Base":
+                {
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_BASE).FullName, file.Name);
+                    if (file.FullName != path) File.Copy(file.FullName, path, true);
+                    if (Global.BaseCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
+                    break;
+                }
+
+            case "Place":
+                {
+                    var path = Path.Join(Directory.CreateDirectory(Global.PATH_COLLECTION_PLACE).FullName, file.Name);
+                    if (file.FullName != path) File.Copy(file.FullName, path, true);
+                    if (Global.PlaceCollection.AddOrUpdate(path, out var item))
+                        Collection.Add(item);
                     break;
                 }
         }
@@ -177,6 +197,12 @@ public class CollectionDialogViewModel : DialogBase, IInternationalization
                     break;
                 case "Settlement":
                     Global.SettlementCollection.Remove(SelectedItem);
+                    break;
+                case "Base":
+                    Global.BaseCollection.Remove(SelectedItem);
+                    break;
+                case "Place":
+                    Global.PlaceCollection.Remove(SelectedItem);
                     break;
             }
 
@@ -243,6 +269,18 @@ public class CollectionDialogViewModel : DialogBase, IInternationalization
                 Collection.Clear();
                 Collection.AddRange(Global.SettlementCollection);
                 break;
+            case "Base":
+                Global.BuildBaseCollection();
+
+                Collection.Clear();
+                Collection.AddRange(Global.BaseCollection);
+                break;
+            case "Place":
+                Global.BuildPlaceCollection();
+
+                Collection.Clear();
+                Collection.AddRange(Global.PlaceCollection);
+                break;
         }
     }
 
@@ -255,7 +293,8 @@ public class CollectionDialogViewModel : DialogBase, IInternationalization
 
     public override void OnDialogOpened(IDialogParameters parameters)
     {
-        _index = parameters.GetValue<int>("index");
+        // Without an index (places) the imported object is added rather than written over the first one.
+        _index = parameters.ContainsKey("index") ? parameters.GetValue<int>("index") : -1;
         _type = parameters.GetValue<string>("type");
 
         switch (_type)
@@ -286,6 +325,12 @@ public class CollectionDialogViewModel : DialogBase, IInternationalization
                 break;
             case "Settlement":
                 Collection.AddRange(Global.SettlementCollection);
+                break;
+            case "Base":
+                Collection.AddRange(Global.BaseCollection);
+                break;
+            case "Place":
+                Collection.AddRange(Global.PlaceCollection);
                 break;
         }
     }

@@ -245,7 +245,7 @@ namespace NomNom.ViewModels
 
             BuildCollection();
 
-            foreach (var format in StarshipCollection.SUPPORTED_FORMATS) ExportTypes.Add(format.ToString());
+            foreach (var format in libNOM.collect.BaseCollection.SUPPORTED_FORMATS) ExportTypes.Add(format.ToString());
             SelectedExportType = ExportTypes.Last().ToString();
 
             Global.EventAgregator

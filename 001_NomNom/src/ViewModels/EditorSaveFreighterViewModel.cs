@@ -147,7 +147,7 @@ namespace NomNom.ViewModels
             Freighter = new();
             RaisePropertyChanged(nameof(Freighter));
 
-            foreach (var format in OutfitCollection.SUPPORTED_FORMATS)
+            foreach (var format in FreighterCollection.SUPPORTED_FORMATS)
             {
                 ExportTypes.Add(format.ToString());
             }

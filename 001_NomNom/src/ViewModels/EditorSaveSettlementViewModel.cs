@@ -105,7 +105,7 @@ public class EditorSaveSettlementViewModel : ModelsBase
 
         BuildCollection();
 
-        foreach (FormatEnum format in StarshipCollection.SUPPORTED_FORMATS)
+        foreach (FormatEnum format in libNOM.collect.SettlementCollection.SUPPORTED_FORMATS)
         {
             ExportTypes.Add(format.ToString());
         }

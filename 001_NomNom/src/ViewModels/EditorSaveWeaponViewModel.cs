@@ -233,7 +233,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
         BuildCollection();
 
         // Collect the supported export formats.
-        foreach (var format in StarshipCollection.SUPPORTED_FORMATS)
+        foreach (var format in libNOM.collect.WeaponCollection.SUPPORTED_FORMATS)
         {
             ExportTypes.Add(format.ToString());
         }
