@@ -7,7 +7,8 @@ namespace NomNom.Tests;
 
 /// <summary>
 /// A platform folder of this test run holding one save (and an account) written from the given JSON, loaded as the
-/// program loads it: Global.Platform, Global.SaveContainer and Global.AccountContainer point at it.
+/// program loads it: Global.Platform, Global.SaveContainerWrapper (with Global.SaveContainer) and Global.AccountContainer
+/// point at it.
 /// </summary>
 internal sealed class SampleSave
 {
@@ -30,7 +31,7 @@ internal sealed class SampleSave
         Platform.Load(Container);
 
         Global.Platform = Platform;
-        Global.SaveContainer = Container;
+        Global.SaveContainerWrapper = new Models.ContainerWrapper(Container);
         Global.AccountContainer = Platform.GetAccountContainer();
         Platform.Load(Global.AccountContainer!);
     }

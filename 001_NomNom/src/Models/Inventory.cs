@@ -20,8 +20,6 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
     protected InventorySlot?[,]? _slots;
 
     protected bool _isTechInstallable = true;
-    
-    private readonly Dictionary<string, int> _proceduralTechGroupCount = [];
 
     private const string IMAGE_EMPTY_GENERAL = "TEXTURES.UI.FRONTEND.COMPONENTS.EMPTYSLOTCIRCLE.DDS";
 
@@ -131,6 +129,7 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
             JInventory["Height"] = value;
             Resize(false, true);
             OnSetSaveProperty(value);
+            RaisePropertyChanged();
         }
     }
 
@@ -175,6 +174,7 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
             JInventory["Width"] = value;
             Resize(true, false);
             OnSetSaveProperty(value);
+            RaisePropertyChanged();
         }
     }
 
@@ -320,16 +320,6 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
                 int y = slot["Index"]!["Y"]!.Value<int>();
 
                 _slots[x, y] = new(this, index, x, y);
-
-                // The group counts are built only here. _proceduralTechGroupCount is private and
-                // nothing else in this class changes it, so the counts reflect the state at load
-                // time.
-                if (_slots[x, y]!.IsProceduralTechnology)
-                {
-                    string? group = (_slots[x, y]!.Item?.Data as Technology)?.ProceduralData.Group;
-                    _proceduralTechGroupCount.TryAdd(group!, 0);
-                    _proceduralTechGroupCount[group!]++;
-                }
             }
 
             // Empty slots
@@ -376,8 +366,7 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
     /// </summary>
     public int GetAdjacentCountForProceduralTechGroup(string techGroup)
     {
-        // This counts every matching slot across the whole grid, not just neighbours, and it reads
-        // the live slots instead of the load-time cache.
+        // This counts every matching slot across the whole grid, not just neighbours.
         return _slots!
             .ToEnumerable()
             .Where(e => e.IsProceduralTechnology && (e.Item!.Data as Technology)!.ProceduralData.Group.Equals(techGroup, StringComparison.Ordinal))
@@ -397,8 +386,8 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
     /// </summary>
     public int GetCountForProceduralTechGroup(string techGroup)
     {
-        // Groups never seen at load return 0.
-        return _proceduralTechGroupCount.TryGetValue(techGroup, out int value) ? value : 0;
+        // Counted from the live slots, so adding, deleting and moving items are taken into account.
+        return GetAdjacentCountForProceduralTechGroup(techGroup);
     }
 
     public long GetMaxAmount(string id)
@@ -459,8 +448,9 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
             {
                 target.AddItem(source.Item, source.Amount, source.IsFullyInstalled);
             }
-            else
+            else if (source._inventory == this)
             {
+                // A slot is moved within its own inventory only.
                 SwitchSlots(source, target);
             }
         }
@@ -550,8 +540,13 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
 
     public void SlotDoEnable(int x, int y)
     {
-        // No duplicate check is made. Enabling twice adds two entries, and SlotDoDisable removes
-        // only the first match.
+        // An enabled slot is listed once, so that SlotDoDisable, which removes the first match,
+        // disables it.
+        if (SlotIsEnabled(x, y))
+        {
+            return;
+        }
+
         JObject slot = new()
         {
             ["X"] = x,
@@ -637,22 +632,21 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
     
     public void Resize(bool widthChanged = false, bool heightChanged = false)
     {
-        // Only the column at X == Width, just outside the new width, is disabled. For example,
-        // going from Width 5 to 4 disables the slots at X = 4 in rows Y < Height. The new border
-        // column is refreshed so its bindings re-evaluate.
+        // Every enabled slot at X >= Width, in rows Y < Height, is disabled, however far the width
+        // shrank. For example, going from Width 5 to 3 disables the slots at X = 3 and X = 4. All
+        // slots of those rows are refreshed so that the ones coming into view or leaving it
+        // re-evaluate their bindings.
         if (widthChanged)
         {
             IEnumerable<InventorySlot?> column = _slots!.ToEnumerable().Where(e => e!.Y < Height);
 
             // Disable slots (in column) that are no longer available
-            foreach (InventorySlot? slot in column.Where(e => e!.X == Width))
+            foreach (InventorySlot? slot in column.Where(e => e!.X >= Width && e.IsEnabled))
             {
-                slot!.Enable();
-                slot.Disable();
-                slot.PublicOnPropertyChanged();
+                slot!.Disable();
             }
 
-            foreach (InventorySlot? slot in column.Where(e => e!.X == Width - 1))
+            foreach (InventorySlot? slot in column)
             {
                 slot!.PublicOnPropertyChanged();
             }
@@ -660,18 +654,16 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
 
         if (heightChanged)
         {
-            // Same as the width case. The row at Y == Height is disabled, and the new last row at
-            // Height - 1 is refreshed.
+            // Same as the width case, for the rows at Y >= Height in columns X < Width.
             IEnumerable<InventorySlot?> row = Slots.Where(e => e!.X < Width);
 
             // Disable slots (in row) that are no longer available
-            foreach (InventorySlot? slot in row.Where(e => e!.Y == Height))
+            foreach (InventorySlot? slot in row.Where(e => e!.Y >= Height && e.IsEnabled))
             {
                 slot!.Disable();
-                slot.PublicOnPropertyChanged();
             }
 
-            foreach (InventorySlot? slot in row.Where(e => e!.Y == Height - 1))
+            foreach (InventorySlot? slot in row)
             {
                 slot!.PublicOnPropertyChanged();
             }
@@ -707,6 +699,10 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
                 // Apply enabled state
                 source.IsEnabled = sourceEnabled;
                 target.IsEnabled = targetEnabled;
+
+                // The grid cells (read by AdjacentElements) and the shown order follow the new positions.
+                (_slots![sourceX, sourceY], _slots[targetX, targetY]) = (target, source);
+                (Slots[Slots.IndexOf(source)], Slots[Slots.IndexOf(target)]) = (target, source);
 
                 source.PublicOnPropertyChanged();
                 target.PublicOnPropertyChanged();

@@ -183,9 +183,9 @@ public class InventorySlot : ModelsBase
 
     public bool IsFullyRepaired
     {
-        // Repaired means installed and "DamageFactor" is exactly 0. A missing key counts as
-        // damaged. Non-technology items always count as repaired.
-        get => !IsDamageable || (IsFullyInstalled && JsonSlot["DamageFactor"]?.Value<int>() == 0);
+        // Repaired means installed and the float "DamageFactor" is exactly 0. A missing key counts
+        // as damaged. Non-technology items always count as repaired.
+        get => !IsDamageable || (IsFullyInstalled && JsonSlot["DamageFactor"]?.Value<float>() == 0);
         set
         {
             if (value)
@@ -481,6 +481,7 @@ public class InventorySlot : ModelsBase
         // have no slot to go into.
         IsFullyInstalled = IsFullyRepaired = fullyInstalled;
         OnSetSaveProperty(ItemId, ToString());
+        SetInternationalizationProperties();
 
         RaisePropertyChanged(nameof(Amount));
         RaisePropertyChanged(nameof(AmountMax));
@@ -523,6 +524,7 @@ public class InventorySlot : ModelsBase
 
         Item = null;
         _itemId = null;
+        SetInternationalizationProperties();
 
         // The index is set to -1 before the inventory deletes the entry. RebuildIndex only lowers
         // indexes above the removed one, so this slot stays at -1 and the guard above stops a
@@ -569,6 +571,7 @@ public class InventorySlot : ModelsBase
         ItemId = Item.Id;
         AmountMax = GetMaxAmountForItemInInventory();
         Amount = Math.Min(Amount, AmountMax);
+        SetInternationalizationProperties();
     }
 
     /// <summary>

@@ -12,9 +12,8 @@ namespace NomNom.Models
             // accept Exocraft technology.
             OwnerEnum = (Global.SaveContainer.IsVersion550WorldsPartII ? TechnologyCategoryEnum.Colossus : TechnologyCategoryEnum.Exocraft);
             OwnerEnums = Global.SaveContainer.IsVersion550WorldsPartII ? new[] { TechnologyCategoryEnum.Colossus, TechnologyCategoryEnum.Exocraft, TechnologyCategoryEnum.AllVehicles } : new[] { TechnologyCategoryEnum.Exocraft, TechnologyCategoryEnum.AllVehicles };
-            // Loads again after the owners are set; the base constructor loaded with Exocraft
+            // The slots were loaded once by the base constructor; loading does not depend on the
             // owners.
-            Load();
             SetInternationalizationProperties();
         }
     }

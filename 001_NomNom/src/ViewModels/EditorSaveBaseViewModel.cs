@@ -284,7 +284,7 @@ namespace NomNom.ViewModels
                 queue.Add(($"BaseContainer{i}", $"Chest{i + 1}Inventory", i));
             }
 
-            AddToInventories<InventoryChest>(queue.Move(2, end: queue.Count - 1));
+            AddToInventories<InventoryChest>(queue.Move(2, fromIndex: 0, toIndex: queue.Count - 2));
         }
 
         private void AddImage()
