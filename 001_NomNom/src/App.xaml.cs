@@ -50,6 +50,9 @@ namespace NomNom
 
         protected override void RegisterTypes( IContainerRegistry containerRegistry )
         {
+            // One aggregator for the program: the one Settings and the models publish through, not the container's own.
+            containerRegistry.RegisterInstance( Global.EventAgregator );
+
             containerRegistry.RegisterDialog<AboutDialog, AboutDialogViewModel>();
             containerRegistry.RegisterDialog<AssistantTransferDialog, AssistantTransferDialogViewModel>();
             containerRegistry.RegisterDialog<CollectionDialog, CollectionDialogViewModel>();
@@ -106,12 +109,15 @@ namespace NomNom
 
             #endregion
 
+            PlatformFolder.MaxBackupCount = Settings.MaxBackupCount;
+
             Settings.SessionCount++;
             Settings.PathCollection = Path.GetFullPath( Settings.PathCollection );
 
             Directory.CreateDirectory( Path.GetFullPath( "modding" ) );
 
             CreateLogger();
+            Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe( OnSettingsChanged );
             Log.Information( $"Starting session {Settings.SessionCount}..." );
 
             AutoUpdater.RunUpdateAsAdmin = false;
@@ -296,6 +302,12 @@ namespace NomNom
             FileLoggingLevelSwitch.MinimumLevel = Settings.ModeDebug ? LogEventLevel.Debug : LogEventLevel.Warning;
         }
 
+        private static void OnSettingsChanged( string? name )
+        {
+            if (name == nameof( Settings.ModeDebug ))
+                ResetFileLoggingLevel();
+        }
+
         private static void Migration()
         {
             if (Settings.Version < new Version( 3, 85, 0, 28 ))
@@ -341,7 +353,7 @@ namespace NomNom
 
         public static int GetItemProceduralSeed()
         {
-            return new Random().Next( 0, (int) (Global.GetDatabase().Globals.Seeds.MaxItemLength + 1) );
+            return Global.GetItemSeed();
         }
 
         public static string GetClassIcon( string? quality )

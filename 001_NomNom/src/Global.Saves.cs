@@ -40,6 +40,20 @@ namespace NomNom
         public static string SaveContainerContext => SaveContainer?.ActiveContext == SaveContextQueryEnum.Expedition ? "ExpeditionContext" : "BaseContext";
 
         /// <summary>
+        /// Writes the loaded save and account data where edits have marked them unsynced, then announces it with SavedEvent.
+        /// </summary>
+        public static void Write()
+        {
+            if (SaveContainerWrapper is { IsSynced: false } save)
+                save.Write();
+
+            if (AccountContainer is { IsSynced: false } account)
+                Platform?.Write( account );
+
+            EventAgregator.GetEvent<SavedEvent>().Publish();
+        }
+
+        /// <summary>
         /// All inventories of the owner at that index in the loaded save, as its model holds them.
         /// </summary>
         public static IEnumerable<Inventory> GetInventories( TechnologyCategoryEnum owner, int jsonIndex )

@@ -226,6 +226,8 @@ public static class Settings
 		{
 			Properties.Settings.Default["ModeDebug"] = value;
 			Properties.Settings.Default.Save();
+
+			Global.EventAgregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeDebug));
 		}
 	}
 

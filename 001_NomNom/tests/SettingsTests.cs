@@ -20,13 +20,14 @@ public class SettingsTests
         Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(changed.Add, keepSubscriberReferenceAlive: true);
 
         Settings.ModeAdvanced = true;
+        Settings.ModeDebug = true;
         Settings.ModeRestriction = RestrictionModeEnum.Modding;
         Settings.PreferredPlatform = PlatformEnum.Playstation;
         Settings.WindowPosition = new System.Drawing.Point(10, 20);
         Settings.PathDefaults = new StringCollection { "a", "b" };
         Settings.SessionCount = 5;
 
-        Assert.Equal(["ModeAdvanced", "ModeRestriction"], changed);
+        Assert.Equal(["ModeAdvanced", "ModeDebug", "ModeRestriction"], changed);
         Assert.Contains("\"ModeRestriction\": \"Modding\"", File.ReadAllText(StoreFile));
 
         Properties.Settings.Default.Reload();

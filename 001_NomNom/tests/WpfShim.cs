@@ -9,6 +9,11 @@ namespace System.Windows
 
     [Flags]
     public enum DragDropKeyStates { None = 0, LeftMouseButton = 1, RightMouseButton = 2, ShiftKey = 4, ControlKey = 8 }
+
+    public class Window
+    {
+        public void Close() { }
+    }
 }
 
 namespace System.Windows.Media

@@ -157,6 +157,24 @@ public class CrashWindowViewModel : BindableBase, IInternationalization
                                             <p>{3}</p>
                                         </div>
                                     </div>
+                                    <br />
+                                    <div class="content">
+                                        <div class="title" style="background-color: #ffdb80;">
+                                            <h3>Save Path</h3>
+                                        </div>
+                                        <div class="message">
+                                            <p>{4}</p>
+                                        </div>
+                                    </div>
+                                    <br />
+                                    <div class="content">
+                                        <div class="title" style="background-color: #ffdb80;">
+                                            <h3>Platform</h3>
+                                        </div>
+                                        <div class="message">
+                                            <p>{5}</p>
+                                        </div>
+                                    </div>
                                 </div>
                             </div>
                             {6}

@@ -1,4 +1,5 @@
 using System.Windows;
+using NomNom.ViewModels;
 
 namespace NomNom.Views;
 
@@ -19,6 +20,9 @@ public partial class CrashWindow : Window
 		StaticI18N.RegisterFrameworkElement(this);
 
 		this.InitializeComponent();
+
+		// App.SendReport sets the view model after construction; the report is written once more on closing.
+		Closing += (_, e) => (DataContext as CrashWindowViewModel)?.EventClosing.Execute(e);
 	}
 
 	#endregion
