@@ -18,6 +18,9 @@ public class ItemTests
         Global.GetItem("^JET1")!.IsKnown = true;
         Global.GetItem("^MAINT_PORTAL3")!.IsKnown = true;
 
+        // The edits are marked for the next write.
+        Assert.False(save.Container.IsSynced);
+
         // A plain product is not technology, and glyph 3 is bit 2.
         Assert.Equal(["^METAL_PLATE"], save.PlayerStateData["KnownProducts"]!.Values<string>());
         Assert.Equal(["^JET1"], save.PlayerStateData["KnownTech"]!.Values<string>());

@@ -563,6 +563,7 @@ namespace NomNom.Models
 
                     // Raised after every write to a learnable item, even when nothing in the JSON
                     // changed.
+                    OnSetSaveProperty(value);
                     RaisePropertyChanged(nameof(IsKnown));
                 }
             }
@@ -600,7 +601,8 @@ namespace NomNom.Models
                         jtoken.Remove();
                 }
 
-                RaisePropertyChanged(nameof(IsSeenBaseBuildingObject));
+                OnSetSaveProperty(value);
+            RaisePropertyChanged(nameof(IsSeenBaseBuildingObject));
             }
         }
 
