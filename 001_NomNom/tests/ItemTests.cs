@@ -5,9 +5,14 @@ namespace NomNom.Tests;
 [Collection(nameof(SettingsTests))]
 public class ItemTests
 {
-    private static SampleSave CreateSave() => new("""
-        { "KnownProducts": [], "KnownSpecials": [], "KnownTech": [], "KnownPortalRunes": 0, "RedeemedSeasonRewards": [] }
-        """);
+    private static SampleSave CreateSave()
+    {
+        Settings.ModeAutosave = false;
+
+        return new("""
+            { "KnownProducts": [], "KnownSpecials": [], "KnownTech": [], "KnownPortalRunes": 0, "RedeemedSeasonRewards": [] }
+            """);
+    }
 
     [Fact]
     public void Learning_a_product_a_technology_and_a_glyph_writes_their_place_in_the_save()
