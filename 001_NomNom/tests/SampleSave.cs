@@ -7,11 +7,12 @@ namespace NomNom.Tests;
 
 /// <summary>
 /// A platform folder of this test run holding one save (and an account) written from the given JSON, loaded as the
-/// program loads it: Global.Platform, Global.SaveContainer and Global.AccountContainer point at it.
+/// program loads it: Global.Platform, Global.SaveContainer and Global.AccountContainer point at it. Root holds more
+/// top-level fields, merged into the save (e.g. "Difficulty", "CommonStateData", or the context's "SpawnStateData").
 /// </summary>
 internal sealed class SampleSave
 {
-    public SampleSave(string playerStateData, int version = 450, string? account = null)
+    public SampleSave(string playerStateData, int version = 450, string? account = null, string? root = null)
     {
         Folder = Path.Combine(TestEnvironment.Folder, Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
@@ -22,6 +23,8 @@ internal sealed class SampleSave
             ["ActiveContext"] = "Main",
             ["BaseContext"] = new JObject { ["PlayerStateData"] = JObject.Parse(playerStateData) },
         };
+        if (root is not null)
+            save.Merge(JObject.Parse(root));
         File.WriteAllText(Path.Combine(Folder, "save1.manual.sav"), save.ToString());
         File.WriteAllText(Path.Combine(Folder, "account.sav"), new JObject { ["UserSettingsData"] = JObject.Parse(account ?? "{}") }.ToString());
 

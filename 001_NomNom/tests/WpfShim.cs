@@ -1,5 +1,6 @@
-// Test helper: the few WPF types and WPF-bound members that the linked models name, so that their WPF-free code runs
-// here, where WPF does not. Images are absent (null) and drag and drop is not exercised.
+// Test helper: the few WPF types and WPF-bound members that the linked models and view models name, so that their
+// WPF-free code runs here, where WPF does not. Images are absent (null), collection views do not sort, dialogs are
+// cancelled and message boxes answered OK; drag and drop is not exercised.
 using NomNom.Models;
 
 namespace System.Windows
@@ -9,6 +10,54 @@ namespace System.Windows
 
     [Flags]
     public enum DragDropKeyStates { None = 0, LeftMouseButton = 1, RightMouseButton = 2, ShiftKey = 4, ControlKey = 8 }
+
+    public enum MessageBoxButton { OK, OKCancel }
+
+    public enum MessageBoxImage { None, Warning }
+
+    public enum MessageBoxResult { None, OK, Cancel }
+
+    /// <summary>Every question is answered with OK.</summary>
+    public static class MessageBox
+    {
+        public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, MessageBoxImage icon) => MessageBoxResult.OK;
+    }
+
+    public readonly record struct Int32Rect(int X, int Y, int Width, int Height);
+}
+
+namespace System.Windows.Controls
+{
+}
+
+namespace System.ComponentModel
+{
+    public readonly record struct SortDescription(string PropertyName, ListSortDirection Direction);
+
+    public interface ICollectionView : Collections.IEnumerable
+    {
+        Collections.ObjectModel.Collection<SortDescription> SortDescriptions { get; }
+
+        void Refresh();
+    }
+}
+
+namespace System.Windows.Data
+{
+    /// <summary>A view that lists its source as it is; sorting is not applied.</summary>
+    public static class CollectionViewSource
+    {
+        public static ComponentModel.ICollectionView GetDefaultView(object source) => new View((Collections.IEnumerable)source);
+
+        private sealed class View(Collections.IEnumerable source) : ComponentModel.ICollectionView
+        {
+            public Collections.ObjectModel.Collection<ComponentModel.SortDescription> SortDescriptions { get; } = [];
+
+            public void Refresh() { }
+
+            public Collections.IEnumerator GetEnumerator() => source.GetEnumerator();
+        }
+    }
 }
 
 namespace System.Windows.Media
@@ -18,7 +67,17 @@ namespace System.Windows.Media
 
 namespace System.Windows.Media.Imaging
 {
-    public abstract class BitmapSource : Media.ImageSource;
+    public abstract class BitmapSource : Media.ImageSource
+    {
+        public int PixelWidth { get; }
+
+        public int PixelHeight { get; }
+    }
+
+    public class CroppedBitmap : BitmapSource
+    {
+        public CroppedBitmap(BitmapSource source, Int32Rect rect) { }
+    }
 }
 
 namespace GongSolutions.Wpf.DragDrop
@@ -43,6 +102,44 @@ namespace GongSolutions.Wpf.DragDrop.Utilities
 {
 }
 
+namespace Ookii.Dialogs.Wpf
+{
+    /// <summary>The user always cancels.</summary>
+    public class VistaOpenFileDialog
+    {
+        public string InitialDirectory { get; set; } = string.Empty;
+
+        public string FileName { get; set; } = string.Empty;
+
+        public bool? ShowDialog() => false;
+    }
+}
+
+namespace Prism.Services.Dialogs
+{
+    public interface IDialogResult;
+
+    public interface IDialogParameters;
+
+    public class DialogParameters : IDialogParameters
+    {
+        public DialogParameters(string query) { }
+    }
+
+    public interface IDialogService
+    {
+        void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback);
+    }
+}
+
+namespace NomNom.Extensions
+{
+    public static class BitmapSourceExtension
+    {
+        public static byte[] ToByteArray(this System.Windows.Media.Imaging.BitmapSource self) => [];
+    }
+}
+
 namespace NomNom.Controls
 {
     public class DropTargetNomNomAdorner;
@@ -55,5 +152,7 @@ namespace NomNom
         public static System.Windows.Media.Imaging.BitmapSource? GetItemImage(string? icon) => null;
 
         public static System.Windows.Media.Imaging.BitmapSource GetResourceImage(string path) => null!;
+
+        public static System.Windows.Media.Imaging.BitmapSource GetExternalImage(string file) => null!;
     }
 }

@@ -106,6 +106,10 @@ namespace NomNom.Models
             // endpoint name reads as empty.
             get => _isBaseBuliding ? Type : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].Name")?.Value<string>() ?? string.Empty;
             set {
+                // Base building objects have no name to write; their index counts BaseBuildingObjects.
+                if (_isBaseBuliding)
+                    return;
+
                 // The name is adjusted by IRenamable before it is stored.
                 var token = JObject[Global.SaveContainerContext]!["PlayerStateData"]!["TeleportEndpoints"]![_index]!["Name"] = ((IRenamable)this).AdjustName(value);
 
@@ -165,8 +169,8 @@ namespace NomNom.Models
                 // quoted type.
                 Type = Global.GetItem(id)?.Name ?? string.Empty;
                 DisplayName = string.IsNullOrWhiteSpace(Type)
-                    ? $"[{_index}] Base Builing Object"
-                    : $"[{_index}] Base Builing Object \"{Type}\"";
+                    ? $"[{_index}] Base Building Object"
+                    : $"[{_index}] Base Building Object \"{Type}\"";
             }
             else
             {
@@ -179,9 +183,15 @@ namespace NomNom.Models
             }
         }
 
+        /// <summary>
+        /// Removes the entry from its array in the save; later entries of the same array then need RebuildIndex.
+        /// </summary>
         public void Invalidate(out int removedIndex)
         {
             removedIndex = _index;
+
+            ((JArray)JObject[Global.SaveContainerContext]!["PlayerStateData"]![_isBaseBuliding ? "BaseBuildingObjects" : "TeleportEndpoints"]!).RemoveAt(_index);
+            OnSetSaveProperty(removedIndex);
         }
 
         /// <summary>
@@ -193,6 +203,7 @@ namespace NomNom.Models
             if (_index > removedIndex)
             {
                 _index--;
+                SetInternationalizationProperties();
             }
         }
     }

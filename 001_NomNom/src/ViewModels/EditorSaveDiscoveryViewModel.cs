@@ -5,7 +5,6 @@ using NomNom.Enums;
 using NomNom.Extensions;
 using NomNom.Interfaces;
 using NomNom.Models;
-using NomNom.Views;
 using Ookii.Dialogs.Wpf;
 using Prism.Commands;
 using Prism.Services.Dialogs;
@@ -38,9 +37,6 @@ namespace NomNom.ViewModels
 
         // Boxed values
         private double _distanceJump = GetDefaultHyperdriveRange();
-
-        // Container private fields
-        readonly List<TeleportEndpoint> _teleportEndpoints = new List<TeleportEndpoint>();
 
         // Command private fields
         DelegateCommand _commandAddImage;
@@ -99,11 +95,12 @@ namespace NomNom.ViewModels
 
                 // Inverts the getter's formula. The last-battle time is chosen so that the elapsed
                 // play time equals the interval minus the requested remainder. The result is then
-                // held within 0 and total before it is written.
+                // held within 0 and the play time before it is written.
                 double last = current - (total - value.TotalSeconds);
-                double clamped = Math.Max(0, Math.Min(last, total));
+                double clamped = Math.Max(0, Math.Min(last, current));
 
                 JObject[Global.SaveContainerContext]["PlayerStateData"]["TimeLastSpaceBattle"] = clamped;
+                OnSetSaveProperty(clamped);
             }
         }
 
@@ -137,9 +134,10 @@ namespace NomNom.ViewModels
                 // full interval behind the current warp count. Example: 12 warps, interval 5 and a
                 // request of 0 store 7.
                 int last = current - (total - value);
-                int clamped = Math.Max(0, Math.Min(last, Global.GetDatabase().Globals.Universe.BetweenBattles.Seconds));
+                int clamped = Math.Max(0, Math.Min(last, current));
 
                 JObject[Global.SaveContainerContext]["PlayerStateData"]["WarpsLastSpaceBattle"] = clamped;
+                OnSetSaveProperty(clamped);
             }
         }
 
@@ -224,6 +222,9 @@ namespace NomNom.ViewModels
                 RaisePropertyChanged(nameof(SelectedJumpsToCenter));
                 RaisePropertyChanged(nameof(SelectedDistanceToCenter));
                 RaisePropertyChanged(nameof(IsTeleportEndpointRenameable));
+                RaisePropertyChanged(nameof(IsPlayerInSelectedSystem));
+                RaisePropertyChanged(nameof(IsFreighterInSelectedSystem));
+                RaisePropertyChanged(nameof(IsNexusInSelectedSystem));
             }
         }
 
@@ -354,6 +355,14 @@ namespace NomNom.ViewModels
                     planetIndex: CurrentPlanetIndex);
             }
         }
+
+        /// <summary>
+        /// The current and the selected system's universe addresses without a planet index, as the destination,
+        /// freighter and Nexus addresses are built, so that the "in system" checks compare systems, not planets.
+        /// </summary>
+        private string CurrentSystemAddress => ConvertAddress.VoxelToUniverseAddress(CurrentRealityIndex, CurrentVoxelX, CurrentVoxelY, CurrentVoxelZ, CurrentSolarSystemIndex);
+
+        private string SelectedSystemAddress => SelectedTeleportEndpoint is { } endpoint ? ConvertAddress.VoxelToUniverseAddress(endpoint.RealityIndex, endpoint.VoxelX, endpoint.VoxelY, endpoint.VoxelZ, endpoint.SolarSystemIndex) : null;
 
         /// <summary>
         /// Gets the player's current galactic address.
@@ -770,6 +779,7 @@ namespace NomNom.ViewModels
                 }
 
                 JObject[Global.SaveContainerContext]["SpawnStateData"]["LastKnownPlayerState"] = value.ToString();
+                OnSetSaveProperty(value);
             }
         }
 
@@ -853,6 +863,7 @@ namespace NomNom.ViewModels
             set
             {
                 JObject[Global.SaveContainerContext]["PlayerStateData"]["OnOtherSideOfPortal"] = value;
+                OnSetSaveProperty(value);
             }
         }
 
@@ -1407,6 +1418,7 @@ namespace NomNom.ViewModels
                 value = value.ToUpperInvariant().Replace("0X", "0x");
                 SetProperty(ref _destinationPortalCode, value);
                 RaisePropertyChanged(nameof(IsPortalCodeDestinationValid));
+                RaisePropertyChanged(nameof(IsDestinationPortalCodeLengthReached));
 
                 if (IsPortalCodeDestinationValid)
                 {
@@ -1828,7 +1840,7 @@ namespace NomNom.ViewModels
         {
             get
             {
-                return SelectedTeleportEndpoint?.UniverseAddress == ConvertAddress.VoxelToUniverseAddress(
+                return SelectedSystemAddress == ConvertAddress.VoxelToUniverseAddress(
                     realityIndex: FreighterRealityIndex,
                     voxelX: FreighterVoxelX,
                     voxelY: FreighterVoxelY,
@@ -1844,7 +1856,7 @@ namespace NomNom.ViewModels
         {
             get
             {
-                return SelectedTeleportEndpoint?.UniverseAddress == CurrentUniverseAddress;
+                return SelectedSystemAddress == CurrentSystemAddress;
             }
         }
 
@@ -1855,7 +1867,7 @@ namespace NomNom.ViewModels
         {
             get
             {
-                return CurrentUniverseAddress == ConvertAddress.VoxelToUniverseAddress(
+                return CurrentSystemAddress == ConvertAddress.VoxelToUniverseAddress(
                     realityIndex: FreighterRealityIndex,
                     voxelX: FreighterVoxelX,
                     voxelY: FreighterVoxelY,
@@ -1887,7 +1899,7 @@ namespace NomNom.ViewModels
         {
             get
             {
-                return SelectedTeleportEndpoint?.UniverseAddress == ConvertAddress.VoxelToUniverseAddress(
+                return SelectedSystemAddress == ConvertAddress.VoxelToUniverseAddress(
                     realityIndex: NexusRealityIndex,
                     voxelX: NexusVoxelX,
                     voxelY: NexusVoxelY,
@@ -1903,7 +1915,7 @@ namespace NomNom.ViewModels
         {
             get
             {
-                return CurrentUniverseAddress == ConvertAddress.VoxelToUniverseAddress(
+                return CurrentSystemAddress == ConvertAddress.VoxelToUniverseAddress(
                     realityIndex: NexusRealityIndex,
                     voxelX: NexusVoxelX,
                     voxelY: NexusVoxelY,
@@ -1919,7 +1931,7 @@ namespace NomNom.ViewModels
         {
             get
             {
-                return DestinationUniverseAddress == CurrentUniverseAddress;
+                return DestinationUniverseAddress == CurrentSystemAddress;
             }
         }
 
@@ -1999,7 +2011,7 @@ namespace NomNom.ViewModels
             get
             {
                 // 12 is the same cap that AddGlyphToDestinationPortalCode applies.
-                return DestinationPortalCode.Length == 12;
+                return DestinationPortalCode?.Length == 12;
             }
         }
         #endregion
@@ -2165,14 +2177,14 @@ namespace NomNom.ViewModels
             /**
              * Clean up any previous teleport endpoint collection.
              */
-            _teleportEndpoints.Clear();
+            TeleportEndpoints.Clear();
 
             /**
              * Build teleport endpoint collection.
              */
             foreach ((int i, var _) in JObject.SelectTokens($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[*]").Index())
             {
-                _teleportEndpoints.Add(new TeleportEndpoint(i, false));
+                TeleportEndpoints.Add(new TeleportEndpoint(i, false));
             }
 
             /**
@@ -2182,19 +2194,36 @@ namespace NomNom.ViewModels
             {
                 // Indexes restart at zero here. The true flag separates them from the teleport
                 // endpoint indexes added above.
-                _teleportEndpoints.Add(new TeleportEndpoint(i, true));
+                TeleportEndpoints.Add(new TeleportEndpoint(i, true));
             }
+
+            BuildPlaceCollection();
 
             /**
              * Set the collection view and sort by type ascending.
              */
-            TeleportEndpointsViewSource = CollectionViewSource.GetDefaultView(_teleportEndpoints);
+            TeleportEndpointsViewSource = CollectionViewSource.GetDefaultView(TeleportEndpoints);
 
-            // _teleportEndpoints is a plain List, which raises no change notifications. The view
-            // must be refreshed to apply the sort and to show later changes. On later calls
-            // GetDefaultView hands back the same view for this list.
+            // The view is refreshed to apply the sort. On later calls GetDefaultView hands back
+            // the same view for this collection.
             TeleportEndpointsViewSource.SortDescriptions.Add(new SortDescription("Type", ListSortDirection.Ascending));
             TeleportEndpointsViewSource.Refresh();
+        }
+
+        /// <summary>
+        /// One place per teleport endpoint, the item the place collection holds for that object of
+        /// the save.
+        /// </summary>
+        private void BuildPlaceCollection()
+        {
+            PlaceCollection.Clear();
+
+            foreach ((int i, var _) in JObject.SelectTokens($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[*]").Index())
+            {
+                PlaceCollection.Add(Global.PlaceCollection.GetOrAdd(JObject, i));
+            }
+
+            RaisePropertyChanged(nameof(HasPlace));
         }
 
         /// <summary>
@@ -2279,7 +2308,7 @@ namespace NomNom.ViewModels
 
             IDialogParameters dialogParameters = new DialogParameters(parameters);
             // Prism's ShowDialog is modal, so the rebuild below runs only after the dialog closes.
-            _dialogService.ShowDialog(nameof(CollectionDialog), dialogParameters, null);
+            _dialogService.ShowDialog("CollectionDialog", dialogParameters, null);
 
             // Saved around BuildCollection and written back afterwards so that the place selection
             // is kept.
@@ -2303,7 +2332,7 @@ namespace NomNom.ViewModels
             string parameters = $"type=Save&path={SelectedPlace.JsonPath}";
 
             IDialogParameters dialogParameters = new DialogParameters(parameters);
-            _dialogService.ShowDialog(nameof(JsonDialog), dialogParameters, null);
+            _dialogService.ShowDialog("JsonDialog", dialogParameters, null);
         }
 
         private bool CanOpenJson()
@@ -2335,6 +2364,12 @@ namespace NomNom.ViewModels
                 // building indexes are counted separately. Example: deleting index 2 moves 3 to 2
                 // and 4 to 3.
                 endpoint.RebuildIndex(depletedIndex);
+            }
+
+            // The places stand for the teleport endpoints by index, so they are taken anew.
+            if (!isBaseBuilding)
+            {
+                BuildPlaceCollection();
             }
 
             /**
@@ -2428,6 +2463,8 @@ namespace NomNom.ViewModels
                     break;
             }
 
+            OnSetSaveProperty(source);
+
             /**
              * Notify player dat with UI.
              */
@@ -2462,6 +2499,19 @@ namespace NomNom.ViewModels
 
             RaisePropertyChanged(nameof(IsFreighterInCurrentSystem));
             RaisePropertyChanged(nameof(IsNexusInCurrentSystem));
+
+            // The player's state and the freighter may have changed too, and with them the system checks.
+            RaisePropertyChanged(nameof(PlayerState));
+            RaisePropertyChanged(nameof(IsPlayerAboardFleet));
+            RaisePropertyChanged(nameof(FreighterRealityIndex));
+            RaisePropertyChanged(nameof(FreighterVoxelX));
+            RaisePropertyChanged(nameof(FreighterVoxelY));
+            RaisePropertyChanged(nameof(FreighterVoxelZ));
+            RaisePropertyChanged(nameof(FreighterSolarSystemIndex));
+            RaisePropertyChanged(nameof(IsPlayerInDestinationSystem));
+            RaisePropertyChanged(nameof(IsPlayerInSelectedSystem));
+            RaisePropertyChanged(nameof(IsFreighterInDestinationSystem));
+            RaisePropertyChanged(nameof(IsFreighterInSelectedSystem));
         }
 
         private void TriggerSpaceBattle()
@@ -2736,6 +2786,8 @@ namespace NomNom.ViewModels
             RaisePropertyChanged(nameof(IsPortalCodeDestinationValid));
 
             RaisePropertyChanged(nameof(IsPlayerInDestinationSystem));
+            RaisePropertyChanged(nameof(IsFreighterInDestinationSystem));
+            RaisePropertyChanged(nameof(IsNexusInDestinationSystem));
         }
         #endregion
     }

@@ -311,8 +311,8 @@ namespace NomNom.ViewModels
         public double LongestLifeEx
         {
             // GetValue has already divided by the extreme survival factor and rounded to one
-            // decimal; this long cast then drops that decimal.
-            get => (long)GetValue("LONGEST_LIFE_EX");
+            // decimal.
+            get => GetValue("LONGEST_LIFE_EX");
             set
             {
                 // The save holds this stat multiplied by the extreme survival factor, so the
@@ -1647,7 +1647,7 @@ namespace NomNom.ViewModels
         /// <summary>
         /// Whether or not the Boss Battles Won stat is maxed out
         /// </summary>
-        public bool IsPbBossWinsMax => GetNextRankIn("PB_BOSS_WINS", PbBossWins) == -1;
+        public bool IsPbBossWinsMax => !IsXenoArena || GetNextRankIn("PB_BOSS_WINS", PbBossWins) == -1;
 
         /// <summary>
         /// The maximum number of pets maxed out by Nomad
@@ -1682,7 +1682,7 @@ namespace NomNom.ViewModels
         /// <summary>
         /// Whether or not the Pets Maxed Out stat is maxed out
         /// </summary>
-        public bool IsPbPetsMaxedMax => GetNextRankIn("PB_PETS_MAXED", PbPetsMaxed) == -1;
+        public bool IsPbPetsMaxedMax => !IsXenoArena || GetNextRankIn("PB_PETS_MAXED", PbPetsMaxed) == -1;
 
         /// <summary>
         /// The total number of XenoArena battles won by Nomad
@@ -1717,7 +1717,7 @@ namespace NomNom.ViewModels
         /// <summary>
         /// Whether or not the Battles Won stat is maxed out
         /// </summary>
-        public bool IsPbWinsMax => GetNextRankIn("PB_WINS", PbWins) == -1;
+        public bool IsPbWinsMax => !IsXenoArena || GetNextRankIn("PB_WINS", PbWins) == -1;
 
         /// <summary>
         /// The number of XenoArena eggs Nomad has hatched thus far
@@ -1752,7 +1752,7 @@ namespace NomNom.ViewModels
         /// <summary>
         /// Whether or not the Eggs Hatched stat is maxed out
         /// </summary>
-        public bool IsEggsHatchedMax => GetNextRankIn("EGGS_HATCHED", EggsHatched) == -1;
+        public bool IsEggsHatchedMax => !IsXenoArena || GetNextRankIn("EGGS_HATCHED", EggsHatched) == -1;
 
         /// <summary>
         /// The number of arena challenged completed by Nomad
@@ -1788,7 +1788,7 @@ namespace NomNom.ViewModels
         /// <summary>
         /// Whether or not this stat is maxed out
         /// </summary>
-        public bool IsPbDNexusMax => GetNextRankIn("PB_D_NEXUS", PbDNexus) == -1;
+        public bool IsPbDNexusMax => !IsXenoArena || GetNextRankIn("PB_D_NEXUS", PbDNexus) == -1;
 
         #endregion
 
@@ -2492,6 +2492,21 @@ namespace NomNom.ViewModels
             TradersKilledProgress = IsEchoes ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("TRADERS_KILLED", TradersKilled), Global.GetDatabase().LeveledStats["TRADERS_KILLED"].Levels.Length - 1) : "";
             RaisePropertyChanged(nameof(TradersKilledProgress));
 
+            PbBossWinsProgress = IsXenoArena ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("PB_BOSS_WINS", PbBossWins), Global.GetDatabase().LeveledStats["PB_BOSS_WINS"].Levels.Length - 1) : "";
+            RaisePropertyChanged(nameof(PbBossWinsProgress));
+
+            PbPetsMaxedProgress = IsXenoArena ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("PB_PETS_MAXED", PbPetsMaxed), Global.GetDatabase().LeveledStats["PB_PETS_MAXED"].Levels.Length - 1) : "";
+            RaisePropertyChanged(nameof(PbPetsMaxedProgress));
+
+            PbWinsProgress = IsXenoArena ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("PB_WINS", PbWins), Global.GetDatabase().LeveledStats["PB_WINS"].Levels.Length - 1) : "";
+            RaisePropertyChanged(nameof(PbWinsProgress));
+
+            EggsHatchedProgress = IsXenoArena ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("EGGS_HATCHED", EggsHatched), Global.GetDatabase().LeveledStats["EGGS_HATCHED"].Levels.Length - 1) : "";
+            RaisePropertyChanged(nameof(EggsHatchedProgress));
+
+            PbDNexusProgress = IsXenoArena ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("PB_D_NEXUS", PbDNexus), Global.GetDatabase().LeveledStats["PB_D_NEXUS"].Levels.Length - 1) : "";
+            RaisePropertyChanged(nameof(PbDNexusProgress));
+
             // The word grid strings are assigned here without change notifications. The per-race
             // handlers in the constructor raise them after calling this method.
             WordsBuildersAnyProgress = GetWordsProgressInternationalization(_builders, "LORE");
@@ -2605,7 +2620,7 @@ namespace NomNom.ViewModels
 
             // Must match the hardMode check in GetNextRankIn.
             bool hardMode = !Global.SaveContainer.IsVersion400Waypoint
-                            && Global.SaveContainer.Difficulty >= DifficultyEnum.Hard;
+                            && Global.SaveContainer.Difficulty >= libNOM.io.Enums.DifficultyPresetTypeEnum.HARDCORE;
 
             // The first threshold met from the top is the highest rank reached. Example: with
             // thresholds 0, 10 and 50, a value of 30 skips 50 and stops at 10, returning rank 1. A
@@ -2640,13 +2655,13 @@ namespace NomNom.ViewModels
                 return 0;
             }
 
-            var reversed = leveledStat.Levels.Reverse().ToArray();
+            var reversed = Enumerable.Reverse(leveledStat.Levels).ToArray();
 
             // Hard Mode thresholds apply only to saves older than Waypoint with Hard difficulty or
             // above. Waypoint saves always use NormalMode. This check must stay identical to the
             // one in GetRank, or the shown rank and the distance to the next rank disagree.
             bool hardMode = !Global.SaveContainer.IsVersion400Waypoint
-                            && Global.SaveContainer.Difficulty >= DifficultyEnum.Hard;
+                            && Global.SaveContainer.Difficulty >= libNOM.io.Enums.DifficultyPresetTypeEnum.HARDCORE;
 
             // Levels are read highest first, so reversed[0] is the top threshold. Reaching it
             // means no rank is left, and -1 is returned. Levels must hold at least one entry,
@@ -2677,10 +2692,11 @@ namespace NomNom.ViewModels
                 }
             }
 
-            // Reached only when value is below every threshold, including the lowest. This returns
-            // -1, the same result as a maxed stat, so the matching Is...Max property reads true
-            // for such a value.
-            return -1;
+            // Reached only when value is below every threshold, including the lowest, which is then
+            // the next target.
+            double lowest = reversed[^1].Value[hardMode ? "HardMode" : "NormalMode"] - value;
+
+            return id == "LONGEST_LIFE_EX" ? ReformatHazardTimeAlive(lowest) : lowest;
         }
 
         /// <summary>
@@ -2700,14 +2716,13 @@ namespace NomNom.ViewModels
                                          ".PlayerStateData.Stats[?(@.GroupId=='^GLOBAL_STATS')].Stats[?(@.Id=='" +
                                          leveledStat.Id + "')].Value");
 
-            // Float stats keep the double as given. Every other stat is cast to int, which drops
-            // any fraction and limits the stored value to the 32-bit range, even though the
-            // properties are long.
+            // Float stats keep the double as given. Every other stat is cast to long, which drops
+            // any fraction.
             if (leveledStat.IsFloat)
                 ps["FloatValue"] = value;
 
             else
-                ps["IntValue"] = (int)value;
+                ps["IntValue"] = (long)value;
         }
 
         /// <summary>

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Data;
 using NomNom.Models;
-using NomNom.Models.ExtensionMethods;
-using NomNom.Services;
 
 namespace NomNom.ViewModels;
 

@@ -39,12 +39,12 @@ namespace NomNom.Views
             var max = dc.Collection[dc.Collection.Count - 1].StageIndex;
             var sqrt = Math.Sqrt(max + 1);
             // Example: highest index 9 gives 10 stages and a square root of about 3.16, so 4
-            // columns.
+            // columns and 3 rows of blocks below the title row, the one row the XAML declares.
             var xCount = (int)Math.Ceiling(sqrt);
-            var yCount = sqrt > xCount ? xCount + 1 : xCount;
-            for (var dx = 1; dx < yCount; ++dx) ExpeditionMilestonesGrid.ColumnDefinitions.Add(new ColumnDefinition());
-            for (var dy = 1; dy < xCount; ++dy) ExpeditionMilestonesGrid.RowDefinitions.Add(new RowDefinition());
-            Grid.SetColumnSpan(MilestonesTitle, yCount);
+            var yCount = (max + xCount) / xCount;
+            for (var dx = 1; dx < xCount; ++dx) ExpeditionMilestonesGrid.ColumnDefinitions.Add(new ColumnDefinition());
+            for (var dy = 0; dy < yCount; ++dy) ExpeditionMilestonesGrid.RowDefinitions.Add(new RowDefinition());
+            Grid.SetColumnSpan(MilestonesTitle, xCount);
             // currentX starts at -1 so the first stage lands in column 0, and stage blocks start
             // at row 1.
             var currentX = -1;

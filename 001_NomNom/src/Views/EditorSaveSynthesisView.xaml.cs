@@ -16,5 +16,13 @@ namespace NomNom.Views
             StaticI18N.RegisterFrameworkElement(this);
             InitializeComponent();
         }
+
+        /// <summary>
+        /// Filters the grid of the box whose text changed.
+        /// </summary>
+        private void Filter_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            (DataContext as ViewModels.EditorAccountViewModelsBase)?.RefreshFilterCommand.Execute(e);
+        }
     }
 }
