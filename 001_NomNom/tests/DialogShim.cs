@@ -1,5 +1,5 @@
 // Test helper: the dialog, message box, timer and file dialog types that the linked dialog view models name, so that their
-// WPF-free code runs here. Nothing is shown: the message box keeps its last text, the file dialog "chooses" ChosenFile.
+// WPF-free code runs here. Nothing is shown: the message box keeps its last text and answers OK, the file dialog "chooses" ChosenFile.
 using System.Globalization;
 
 namespace Prism.Services.Dialogs
@@ -30,19 +30,30 @@ namespace Prism.Services.Dialogs
     }
 
     public interface IDialogAware;
+
+    public interface IDialogService
+    {
+        void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback);
+    }
 }
 
 namespace System.Windows
 {
-    public enum MessageBoxButton { OK }
+    public enum MessageBoxButton { OK, OKCancel }
 
-    public enum MessageBoxImage { Error }
+    public enum MessageBoxImage { Warning, Error }
+
+    public enum MessageBoxResult { None, OK, Cancel }
 
     public static class MessageBox
     {
         public static string? LastText { get; set; }
 
-        public static void Show(string text, string caption, MessageBoxButton button, MessageBoxImage image) => LastText = text;
+        public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, MessageBoxImage image)
+        {
+            LastText = text;
+            return MessageBoxResult.OK;
+        }
     }
 
     public class Application

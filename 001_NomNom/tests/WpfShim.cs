@@ -1,5 +1,6 @@
-// Test helper: the few WPF types and WPF-bound members that the linked models name, so that their WPF-free code runs
-// here, where WPF does not. Images are absent (null) and drag and drop is not exercised.
+// Test helper: the few WPF types and WPF-bound members that the linked models and view models name, so that their
+// WPF-free code runs here, where WPF does not. Images are absent (null), collection views do not sort; drag and drop
+// is not exercised. DialogShim.cs holds the dialogs and message boxes.
 using NomNom.Models;
 
 namespace System.Windows
@@ -14,6 +15,42 @@ namespace System.Windows
     {
         public void Close() { }
     }
+
+    public readonly record struct Int32Rect(int X, int Y, int Width, int Height);
+}
+
+namespace System.Windows.Controls
+{
+}
+
+namespace System.ComponentModel
+{
+    public readonly record struct SortDescription(string PropertyName, ListSortDirection Direction);
+
+    public interface ICollectionView : Collections.IEnumerable
+    {
+        Collections.ObjectModel.Collection<SortDescription> SortDescriptions { get; }
+
+        void Refresh();
+    }
+}
+
+namespace System.Windows.Data
+{
+    /// <summary>A view that lists its source as it is; sorting is not applied.</summary>
+    public static class CollectionViewSource
+    {
+        public static ComponentModel.ICollectionView GetDefaultView(object source) => new View((Collections.IEnumerable)source);
+
+        private sealed class View(Collections.IEnumerable source) : ComponentModel.ICollectionView
+        {
+            public Collections.ObjectModel.Collection<ComponentModel.SortDescription> SortDescriptions { get; } = [];
+
+            public void Refresh() { }
+
+            public Collections.IEnumerator GetEnumerator() => source.GetEnumerator();
+        }
+    }
 }
 
 namespace System.Windows.Media
@@ -23,7 +60,17 @@ namespace System.Windows.Media
 
 namespace System.Windows.Media.Imaging
 {
-    public abstract class BitmapSource : Media.ImageSource;
+    public abstract class BitmapSource : Media.ImageSource
+    {
+        public int PixelWidth { get; }
+
+        public int PixelHeight { get; }
+    }
+
+    public class CroppedBitmap : BitmapSource
+    {
+        public CroppedBitmap(BitmapSource source, Int32Rect rect) { }
+    }
 }
 
 namespace GongSolutions.Wpf.DragDrop
@@ -48,6 +95,14 @@ namespace GongSolutions.Wpf.DragDrop.Utilities
 {
 }
 
+namespace NomNom.Extensions
+{
+    public static class BitmapSourceExtension
+    {
+        public static byte[] ToByteArray(this System.Windows.Media.Imaging.BitmapSource self) => [];
+    }
+}
+
 namespace NomNom.Controls
 {
     public class DropTargetNomNomAdorner;
@@ -60,5 +115,7 @@ namespace NomNom
         public static System.Windows.Media.Imaging.BitmapSource? GetItemImage(string? icon) => null;
 
         public static System.Windows.Media.Imaging.BitmapSource GetResourceImage(string path) => null!;
+
+        public static System.Windows.Media.Imaging.BitmapSource GetExternalImage(string file) => null!;
     }
 }
