@@ -434,6 +434,13 @@ namespace NomNom.Models
 
             // Inventories must exist before Class is read, since it indexes the first inventory.
             FillInventories();
+
+            // The installed-technology flags follow every technology change in the inventories.
+            foreach (Inventory inventory in Inventories)
+            {
+                inventory.TechnologySlotsChanged += NotifyTechnologyProperty;
+            }
+
             SetInternationalizationProperties();
         }
 
@@ -478,6 +485,18 @@ namespace NomNom.Models
             RaisePropertyChanged(nameof(IsTechInstalledTemporalWarpComputer));
             RaisePropertyChanged(nameof(IsTechInstalledScanner));
             RaisePropertyChanged(nameof(IsTechInstalledMatterBeam));
+        }
+
+        /// <summary>
+        /// Gives every frigate the freighter's home system seed.
+        /// </summary>
+        public void SyncHomeSeedToFrigates()
+        {
+            // Only element 1 of each frigate's HomeSystemSeed is overwritten. With no frigates
+            // nothing changes.
+            foreach (var token in JObject.SelectTokens($"{Global.SaveContainerContext}.PlayerStateData.FleetFrigates[*]"))
+                token["HomeSystemSeed"][1] = HomeSeed;
+            OnSetSaveProperty(HomeSeed);
         }
 
         /// <summary>

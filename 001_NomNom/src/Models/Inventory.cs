@@ -458,12 +458,19 @@ public abstract class Inventory : ModelsBase, IDropTarget, IRenamable
 
     #endregion
 
+    /// <summary>
+    /// Raised after a technology slot of this inventory changed: an item added, replaced, deleted or moved.
+    /// </summary>
+    public event Action? TechnologySlotsChanged;
+
     public void OnTechnologySlotsPropertyChanged()
     {
         foreach (InventorySlot? slot in GetAllSlotsWithTechnology())
         {
             slot!.PublicOnPropertyChanged();
         }
+
+        TechnologySlotsChanged?.Invoke();
     }
 
     public void AddItemToSlot(JObject slot, out int index)

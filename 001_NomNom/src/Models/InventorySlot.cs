@@ -572,6 +572,7 @@ public class InventorySlot : ModelsBase
         AmountMax = GetMaxAmountForItemInInventory();
         Amount = Math.Min(Amount, AmountMax);
         SetInternationalizationProperties();
+        _inventory.OnTechnologySlotsPropertyChanged();
     }
 
     /// <summary>

@@ -182,13 +182,14 @@ public class VehicleWrapper : InventoryModelsBase, IRenamable
         var defaultTransformNode = JObject[Global.SaveContainerContext]["PlayerStateData"]["VehicleOwnership"][_index];
         // Position and Direction both end up as (0, 0, 0, -1).
         defaultTransformNode["Position"] = JObject[Global.SaveContainerContext]["PlayerStateData"]["VehicleOwnership"][_index]["Direction"] = new JArray(0d, 0d, 0d, -1d);
+        ModelsBase.OnSetSaveProperty(_index);
         RaisePropertyChanged(nameof(IsDeployed));
     }
 
     #region My Methods
     public void SetAsPrimary()
     {
-        JObject[Global.SaveContainerContext]["PlayerStateData"]["PrimaryVehicle"] = _index;
+        ModelsBase.OnSetSaveProperty(JObject[Global.SaveContainerContext]["PlayerStateData"]["PrimaryVehicle"] = _index);
 
         RaisePropertyChanged(nameof(IsPrimary));
     }

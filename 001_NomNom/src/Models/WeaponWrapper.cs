@@ -363,6 +363,12 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
 
         FillInventories();
 
+        // The installed-technology flags follow every technology change in the inventories.
+        foreach (var inventory in Inventories)
+        {
+            inventory.TechnologySlotsChanged += NotifyTechnologyProperty;
+        }
+
         // Collection data is only attached for the main context. In other contexts Type falls back
         // to resource or stats.
         if (Global.SaveContainer.ActiveContext == libNOM.io.Enums.SaveContextQueryEnum.Main)
@@ -542,7 +548,7 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
             return;
         }
 
-        JObject[Global.SaveContainerContext]["PlayerStateData"]["ActiveMultioolIndex"] = _index;
+        ModelsBase.OnSetSaveProperty(JObject[Global.SaveContainerContext]["PlayerStateData"]["ActiveMultioolIndex"] = _index);
 
         RaisePropertyChanged(nameof(IsPrimary));
     }
@@ -572,7 +578,7 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
     /// Removes this entry and appends a default multitool, so the array length stays the same. The
     /// wrapper then points at the new last slot. Other wrappers must get
     /// RebuildIndex(removedIndex), e.g. with 6 entries and index 2 removed, 3..5 become 2..4 and
-    /// this one becomes 5.
+    /// this one becomes 5. An active index above the removed one moves down with its multitool.
     /// </summary>
     public void Invalidate(out int removedIndex)
     {
@@ -585,6 +591,14 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
             .Add(JsonConvert.DeserializeObject<JObject>(Resources.DefaultMultitool)!);
 
         _index = JObject.SelectTokens($"{Global.SaveContainerContext}.PlayerStateData.Multitools[*]").Count() - 1;
+
+        var activeIndex = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.ActiveMultioolIndex")?.Value<int>();
+        if (activeIndex > removedIndex)
+        {
+            JObject[Global.SaveContainerContext]["PlayerStateData"]["ActiveMultioolIndex"] = activeIndex - 1;
+        }
+
+        ModelsBase.OnSetSaveProperty(removedIndex);
     }
 
     public void NotifyTechnologyProperty()
@@ -593,6 +607,7 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
         RaisePropertyChanged(nameof(IsTechInstalledAnalysisVisor));
         RaisePropertyChanged(nameof(IsTechInstalledSurveyDevice));
         RaisePropertyChanged(nameof(IsTechInstalledAdvancedMiningLaser));
+        RaisePropertyChanged(nameof(IsTechInstalledTerrainManipulator));
     }
 
     public void RebuildIndex(int removedIndex)

@@ -5,7 +5,7 @@ using NomNom.Enums;
 using NomNom.Extensions;
 using NomNom.Models;
 using NomNom.Models.Database;
-using NomNom.Views.Dialogs;
+using NomNom.Views;
 using Ookii.Dialogs.Wpf;
 using Prism.Commands;
 using Prism.Events;
@@ -106,7 +106,7 @@ namespace NomNom.ViewModels
             }
         }
         public DelegateCommand<string> GenerateSeedCommand => _commandGenerateSeed ??= new DelegateCommand<string>(GenerateSeed);
-        public DelegateCommand SyncHomeSeedCommand => _commandSyncSeed ?? new DelegateCommand(SyncHomeSeedToFrigates);
+        public DelegateCommand SyncHomeSeedCommand => _commandSyncSeed ??= new DelegateCommand(SyncHomeSeedToFrigates);
         public DelegateCommand CommandAddImage => _commandAddImage ??= new DelegateCommand(AddImage);
         public DelegateCommand CommandExportCollection => _commandExportCollection ??= new DelegateCommand(ExportCollection);
         public DelegateCommand CommandOpenCollection => _commandOpenCollection ??= new DelegateCommand(OpenCollection);
@@ -187,10 +187,7 @@ namespace NomNom.ViewModels
 
         private void SyncHomeSeedToFrigates()
         {
-            // Only element 1 of each frigate's HomeSystemSeed is overwritten. With no frigates
-            // nothing changes.
-            foreach (var token in JObject.SelectTokens($"{Global.SaveContainerContext}.PlayerStateData.FleetFrigates[*]"))
-                token["HomeSystemSeed"][1] = Freighter.HomeSeed;
+            Freighter.SyncHomeSeedToFrigates();
         }
 
         private void AddImage()
@@ -239,8 +236,13 @@ namespace NomNom.ViewModels
 
         private void OpenCollection()
         {
-            var p = $"type={nameof(InventoryTypeEnum.Freighter)}&index={-1}";
+            var p = $"type={nameof(CollectionTypeEnum.Freighter)}&index={-1}";
             _dialogService.ShowDialog(nameof(CollectionDialog), new DialogParameters(p));
+
+            // An import replaces the freighter's data, so the wrapper is built anew and every
+            // property is read again.
+            Freighter = new();
+            RaisePropertyChanged(string.Empty);
         }
 
         private void OpenCustomizer()

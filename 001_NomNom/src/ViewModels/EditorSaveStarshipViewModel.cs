@@ -130,8 +130,8 @@ namespace NomNom.ViewModels
             get => SelectedStarship?.Class ?? -1;
             set
             {
-                // Class feeds the base-stat lookup, so the damage, hyperdrive and shield limits
-                // are re-raised.
+                // Class feeds the base-stat lookup, so the damage, hyperdrive, shield and agile
+                // limits are re-raised.
                 SelectedStarship!.Class = value;
                 RaisePropertyChanged("SelectedClassIndex");
                 RaisePropertyChanged("BaseStatDamageMax");
@@ -140,6 +140,8 @@ namespace NomNom.ViewModels
                 RaisePropertyChanged("BaseStatHyperdriveMin");
                 RaisePropertyChanged("BaseStatShieldMax");
                 RaisePropertyChanged("BaseStatShieldMin");
+                RaisePropertyChanged("BaseStatAgileMax");
+                RaisePropertyChanged("BaseStatAgileMin");
                 SetManeuverability();
             }
         }
@@ -150,7 +152,7 @@ namespace NomNom.ViewModels
                 // Non-alien ships always show the legacy color. Alien ships show it only when
                 // ModeRestriction is above None.
                 var flag1 = SelectedStarship?.IsAlien != true;
-                var flag2 = SelectedStarship?.IsAlien == true && Settings.ModeRestriction.CompareTo(ModeRestrictionEnum.None) > 0;
+                var flag2 = SelectedStarship?.IsAlien == true && Settings.ModeRestriction.CompareTo(RestrictionModeEnum.None) > 0;
                 return flag1 || flag2;
             }
         }
@@ -171,6 +173,8 @@ namespace NomNom.ViewModels
                 RaisePropertyChanged("BaseStatHyperdriveMin");
                 RaisePropertyChanged("BaseStatShieldMax");
                 RaisePropertyChanged("BaseStatShieldMin");
+                RaisePropertyChanged("BaseStatAgileMax");
+                RaisePropertyChanged("BaseStatAgileMin");
                 RaisePropertyChanged("ShowLegacyColor");
                 SetManeuverability();
             }
@@ -193,6 +197,8 @@ namespace NomNom.ViewModels
                 RaisePropertyChanged("BaseStatHyperdriveMin");
                 RaisePropertyChanged("BaseStatShieldMax");
                 RaisePropertyChanged("BaseStatShieldMin");
+                RaisePropertyChanged("BaseStatAgileMax");
+                RaisePropertyChanged("BaseStatAgileMin");
                 RaisePropertyChanged("ShowLegacyColor");
                 SetManeuverability();
             }
@@ -349,21 +355,15 @@ namespace NomNom.ViewModels
                 string caption = StaticI18N.GetTranslation(I18N_DELETE_CONFIRM_CAPTION);
                 if (MessageBox.Show(StaticI18N.GetTranslation(I18N_DELETE_CONFIRM_MESSAGE), caption, MessageBoxButton.OKCancel, MessageBoxImage.Warning) is MessageBoxResult.OK)
                 {
-                    // The position is captured before SelectedStarshipIndex is reset to 0, because
-                    // it is needed afterwards for RemoveAt.
+                    // The position is captured before the selection moves, because it is needed
+                    // afterwards for RemoveAt.
                     var index = this.SelectedStarshipIndex;
-                    this.SelectedStarship!.Invalidate();
-                    // A deleted primary ship hands the primary role to whatever is selected after
-                    // the reset.
-                    if (this.SelectedStarship!.IsPrimary)
-                    {
-                        this.SelectedStarshipIndex = 0;
-                        this.SetPrimaryStarship();
-                    }
-                    else
-                    {
-                        this.SelectedStarshipIndex = 0;
-                    }
+                    var starship = this.SelectedStarship!;
+                    starship.Invalidate();
+                    // The first other ship is selected; a deleted primary ship hands the primary
+                    // role to it.
+                    this.SelectedStarship = this.StarshipCollection.First(s => s != starship);
+                    if (starship.IsPrimary) this.SetPrimaryStarship();
                     this.StarshipCollection.RemoveAt(index);
                 }
                 RaisePropertyChanged("HasMultipleInCollection");

@@ -222,7 +222,7 @@ public class EditorSaveVehicleViewModel : ModelsBase
 
     private void OpenCollection()
     {
-        var dialogParams = $"type={nameof(CollectionModelBase.CollectionDataType.Vehicle)}&index={SelectedVehicle.Index}";
+        var dialogParams = $"type={nameof(CollectionTypeEnum.Vehicle)}&index={SelectedVehicle.Index}";
 
         _dialogService.ShowDialog("CollectionDialog", new DialogParameters(dialogParams), null);
 
@@ -239,7 +239,7 @@ public class EditorSaveVehicleViewModel : ModelsBase
 
     private void OpenJson()
     {
-        var dialogParams = $"type={nameof(CollectionModelBase.CollectionDataType.Save)}&path={SelectedVehicle.CollectionData.JsonPath}";
+        var dialogParams = $"type={nameof(CollectionTypeEnum.Save)}&path={SelectedVehicle.CollectionData.JsonPath}";
 
         _dialogService.ShowDialog("JsonDialog", new DialogParameters(dialogParams), null);
     }

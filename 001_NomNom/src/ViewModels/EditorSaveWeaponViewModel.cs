@@ -340,23 +340,16 @@ public class EditorSaveWeaponViewModel : ModelsBase
 
         if (messageBox == MessageBoxResult.OK)
         {
-            // The index is captured before the selection moves to 0, because RemoveAt must remove
-            // the entry that was selected.
+            // The index is captured before the selection moves, because RemoveAt must remove
+            // the entry that was selected. IsPrimary is read before Invalidate points the wrapper
+            // at the appended default multitool.
             var selectedWeaponIndex = SelectedWeaponIndex;
-            SelectedWeapon!.Invalidate(out var originalIndex);
+            var deleted = SelectedWeapon!;
+            var isPrimary = deleted.IsPrimary;
+            deleted.Invalidate(out var originalIndex);
 
-            // Deleting the primary entry passes the primary role on after the selection has been
-            // moved to the first entry.
-            if (SelectedWeapon.IsPrimary)
-            {
-                SelectedWeaponIndex = 0;
-                SetPrimaryWeapon();
-            }
-            else
-            {
-                SelectedWeaponIndex = 0;
-            }
-
+            // The first other entry is selected before the deleted one leaves the list.
+            SelectedWeapon = WeaponCollection.First(w => w != deleted);
             WeaponCollection.RemoveAt(selectedWeaponIndex);
 
             foreach (var weapon in WeaponCollection)
@@ -364,6 +357,12 @@ public class EditorSaveWeaponViewModel : ModelsBase
                 // Each remaining wrapper adjusts its save index against the slot that was just
                 // invalidated.
                 weapon.RebuildIndex(originalIndex);
+            }
+
+            // Deleting the primary entry passes the primary role on to the new selection.
+            if (isPrimary)
+            {
+                SetPrimaryWeapon();
             }
         }
     }
@@ -387,7 +386,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
 
     private void OpenCollection()
     {
-        var query = $"type={nameof(Model.Weapon)}&index={SelectedWeapon!.Index}";
+        var query = $"type={nameof(CollectionTypeEnum.Weapon)}&index={SelectedWeapon!.Index}";
         _dialogService.ShowDialog("CollectionDialog", new DialogParameters(query), null);
 
         // Store and reassign selected weapon index after the collection dialog
@@ -399,7 +398,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
 
     private void OpenCustomizer()
     {
-        var query = $"type={nameof(Model.Weapon)}&seed={SelectedWeapon!.Seed}";
+        var query = $"type={nameof(CollectionTypeEnum.Weapon)}&seed={SelectedWeapon!.Seed}";
         _dialogService.ShowDialog("CustomizerDialog", new DialogParameters(query), null);
     }
 
@@ -414,7 +413,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
 
     private void OpenJson()
     {
-        var query = $"type={Model.Save}&path={SelectedWeapon!.CollectionData.JsonPath}";
+        var query = $"type={CollectionTypeEnum.Save}&path={SelectedWeapon!.CollectionData.JsonPath}";
         _dialogService.ShowDialog("JsonDialog", new DialogParameters(query), null);
     }
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using NomNom.Games.NoMansSky;
 using NomNom.Models;
 using NomNom.ViewModels;
 

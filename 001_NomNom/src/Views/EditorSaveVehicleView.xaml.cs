@@ -1,4 +1,3 @@
-using NomNom.Games.NoMansSky;
 using NomNom.Models;
 using NomNom.ViewModels;
 using System.Windows;
