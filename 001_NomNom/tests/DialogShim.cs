@@ -34,15 +34,24 @@ namespace Prism.Services.Dialogs
 
 namespace System.Windows
 {
-    public enum MessageBoxButton { OK }
+    public enum MessageBoxButton { OK, OKCancel }
 
-    public enum MessageBoxImage { Error }
+    public enum MessageBoxImage { Error, Warning }
+
+    public enum MessageBoxResult { None, OK, Cancel }
 
     public static class MessageBox
     {
         public static string? LastText { get; set; }
 
-        public static void Show(string text, string caption, MessageBoxButton button, MessageBoxImage image) => LastText = text;
+        /// <summary>The button the user "presses".</summary>
+        public static MessageBoxResult Result { get; set; } = MessageBoxResult.OK;
+
+        public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, MessageBoxImage image)
+        {
+            LastText = text;
+            return Result;
+        }
     }
 
     public class Application

@@ -23,7 +23,12 @@ namespace System.Windows.Media
 
 namespace System.Windows.Media.Imaging
 {
-    public abstract class BitmapSource : Media.ImageSource;
+    public abstract class BitmapSource : Media.ImageSource
+    {
+        public int PixelWidth => 0;
+
+        public int PixelHeight => 0;
+    }
 }
 
 namespace GongSolutions.Wpf.DragDrop

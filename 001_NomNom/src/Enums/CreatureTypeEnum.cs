@@ -1,9 +1,57 @@
 namespace NomNom.Enums;
 
 /// <summary>
-/// Names are translation keys, and values are positions in the companion type list. Callers name no
-/// member.
+/// The companion species: a name is the save's CreatureID without its "^" (case aside, "^ANTELOPE"
+/// is Antelope), the suffix of its sharing link and a translation key. Values are positions in the
+/// companion type list.
 /// </summary>
 public enum CreatureTypeEnum
 {
+    Antelope,
+    Beetle,
+    Bird,
+    Blob,
+    Bonecat,
+    Butterfly,
+    Cat,
+    Cow,
+    Crab,
+    Drill,
+    Fiend,
+    Fiendfishbig,
+    Fiendfishshmall,
+    Fish,
+    Floatspider,
+    Flyinglizard,
+    Flyingsnake,
+    Grunt,
+    Jellyfish,
+    Minifiend,
+    Mole,
+    Pistol,
+    Plough,
+    Protodigger,
+    Protoflyer,
+    Protoroller,
+    Quad,
+    Robotantelope,
+    Rockcreature,
+    Rodent,
+    Sandworm,
+    Seasnake,
+    Shark,
+    Sixlegcat,
+    Sixlegcow,
+    Smallbird,
+    Spider,
+    Strider,
+    Swimcow,
+    Swimrodent,
+    Trex,
+    Triceratops,
+    Twolegantelope,
+    Weirdbutterfly,
+    Weirdcrystal,
+    Weirdfloat,
+    Weirdroll,
 }

@@ -411,7 +411,7 @@ public class FrigateWrapper : ModelsBase, IRenamable
         {
             if (IsOnExpedition)
             {
-                return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetExpeditions[{GetExpeditionIndex()}].DamagedFrigateIndices")?.Value<JArray>()?.Contains(_index) ?? false;
+                return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetExpeditions[{GetExpeditionIndex()}].DamagedFrigateIndices")?.Any(i => i.Value<int>() == _index) ?? false;
             }
             return true;
         }
@@ -423,7 +423,7 @@ public class FrigateWrapper : ModelsBase, IRenamable
         {
             if (IsOnExpedition)
             {
-                return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetExpeditions[{GetExpeditionIndex()}].DestroyedFrigateIndices")?.Value<JArray>()?.Contains(_index) ?? false;
+                return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetExpeditions[{GetExpeditionIndex()}].DestroyedFrigateIndices")?.Any(i => i.Value<int>() == _index) ?? false;
             }
             return true;
         }
@@ -871,6 +871,34 @@ public class FrigateWrapper : ModelsBase, IRenamable
         if (_index > removedIndex)
         {
             _index--;
+            // The collection item and the display name name the position too.
+            if (CollectionData is not null) CollectionData = Global.FrigateCollection.GetOrAdd(JObject, _index);
+            SetInternationalizationProperties();
         }
+    }
+
+    /// <summary>
+    /// Removes this frigate from FleetFrigates. Expeditions name frigates by position, so it leaves
+    /// their index lists, and later frigates there move down by one.
+    /// </summary>
+    public void Invalidate()
+    {
+        var playerState = JObject[Global.SaveContainerContext]!["PlayerStateData"]!;
+        playerState["FleetFrigates"]![_index]!.Remove();
+
+        var lists = (playerState["FleetExpeditions"] as JContainer)?.Descendants().OfType<JProperty>().Where(p => p.Name.EndsWith("FrigateIndices")).Select(p => p.Value).OfType<JArray>().ToList() ?? [];
+        foreach (var list in lists)
+        {
+            foreach (var entry in list.Where(e => e.Value<int>() == _index).ToList())
+            {
+                entry.Remove();
+            }
+            foreach (var entry in list.OfType<JValue>().Where(e => e.Value<int>() > _index))
+            {
+                entry.Value = entry.Value<int>() - 1;
+            }
+        }
+
+        OnSetSaveProperty(_index);
     }
 }

@@ -649,9 +649,9 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 			LocaleAccessor.UI_SETTLEMENT_STAT_HAPPINESS,
 			LocaleAccessor.UI_SETTLEMENT_STAT_PRODUCTION,
 			LocaleAccessor.UI_SETTLEMENT_STAT_UPKEEP,
-			"SENTNELS",
-			LocaleAccessor.UI_SETTLEMENT_STAT_DEBT,
 			LocaleAccessor.UI_SETTLEMENT_STAT_SENTINELS,
+			LocaleAccessor.UI_SETTLEMENT_STAT_DEBT,
+			LocaleAccessor.UI_SETTLEMENT_STAT_ALERT,
 		};
 
 		// The list is filled once, and later calls replace entries by position so bound selections
@@ -719,5 +719,6 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 		// Removing the entry shifts later entries down by one, so a wrapper holding a higher index
 		// then addresses a different settlement.
 		JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index].Remove();
+		OnSetSaveProperty(_index);
 	}
 }

@@ -6,7 +6,6 @@ using libNOM.collect.Enums;
 using NomNom.Extensions;
 using NomNom.Models;
 using Ookii.Dialogs.Wpf;
-using PortableSettingsProvider;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Services.Dialogs;
@@ -244,6 +243,7 @@ namespace NomNom.ViewModels
             _dialogService = dialogService;
 
             BuildCollection();
+            FillInventories();
 
             foreach (var format in libNOM.collect.BaseCollection.SUPPORTED_FORMATS) ExportTypes.Add(format.ToString());
             SelectedExportType = ExportTypes.Last().ToString();
@@ -270,6 +270,7 @@ namespace NomNom.ViewModels
             }
 
             SelectedBase = BaseCollection.FirstOrDefault();
+            RaisePropertyChanged(nameof(TotalObjectCount));
         }
 
         protected override void FillInventories()
@@ -319,7 +320,7 @@ namespace NomNom.ViewModels
 
         private void GenerateSeed(string variant)
         {
-            var input = App.GetHexSeed();
+            var input = Global.GetHexSeed();
 
             switch (variant)
             {
@@ -373,6 +374,10 @@ namespace NomNom.ViewModels
                 var obj = token.Value<JArray>();
                 obj?.Remove(item);
             }
+
+            // The listed bases may have moved down in the array, so their wrappers are made again.
+            OnSetSaveProperty(tokens.Count, nameof(ClearExternalPlanetBases));
+            BuildCollection();
         }
 
         private void SummonAlienWorkerToBase(string name)

@@ -78,7 +78,7 @@ public class EditorSaveCompanionViewModel : ModelsBase
         get => SelectedCompanion?.Type ?? -1;
         set
         {
-            SelectedCompanion.Type = value + 1;
+            SelectedCompanion.Type = value;
             RaisePropertyChanged("SelectedTypeIndex");
         }
     }
@@ -130,7 +130,7 @@ public class EditorSaveCompanionViewModel : ModelsBase
     {
         var initialDirectory = Global.Platform.PlatformEnum switch
         {
-            libNOM.io.Enums.PlatformEnum.STEAM => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "Steam", "userdata"),
+            libNOM.io.Enums.PlatformEnum.Steam => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "Steam", "userdata"),
             _ => Environment.GetFolderPath(Environment.SpecialFolder.MyPictures),
         };
 
@@ -174,7 +174,7 @@ public class EditorSaveCompanionViewModel : ModelsBase
     {
         // A seed is generated for every call. An unrecognised seedType discards it and leaves the
         // companion unchanged.
-        var seed = App.GetHexSeed();
+        var seed = Global.GetHexSeed();
         switch (seedType)
         {
             case "SeedBoneScale":
@@ -252,12 +252,12 @@ public class EditorSaveCompanionViewModel : ModelsBase
             {
                 // Some enum names differ from their translation-key suffix, and the switch maps
                 // them. Each entry reads as "translated name (ENUM_NAME)".
-                string short_b = b switch
+                string short_b = b.ToUpperInvariant() switch
                 {
                     "SCORCHED" => "HOT",
-                    "RADIOACTOVE" => "RADIO",
+                    "RADIOACTIVE" => "RADIO",
                     "BARREN" => "DUST",
-                    _ => b
+                    _ => b.ToUpperInvariant()
                 };
                 Biomes[i] = $"{StaticI18N.GetTranslation($"UI_PET_CLIMATE_{short_b}")} ({b})";
             }
@@ -266,12 +266,12 @@ public class EditorSaveCompanionViewModel : ModelsBase
         {
             foreach (var (i, b) in biomes)
             {
-                string short_b = b switch
+                string short_b = b.ToUpperInvariant() switch
                 {
                     "SCORCHED" => "HOT",
-                    "RADIOACTOVE" => "RADIO",
+                    "RADIOACTIVE" => "RADIO",
                     "BARREN" => "DUST",
-                    _ => b
+                    _ => b.ToUpperInvariant()
                 };
                 Biomes.Add($"{StaticI18N.GetTranslation($"UI_PET_CLIMATE_{short_b}")} ({b})");
             }

@@ -11,7 +11,6 @@ using NomNom.Extensions;
 using NomNom.Interfaces;
 using NomNom.Models;
 using Newtonsoft.Json.Linq;
-using PortableSettingsProvider;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Services.Dialogs;
@@ -50,9 +49,9 @@ namespace NomNom.ViewModels
 		public bool HasMultipleInCollection => FrigateCollection.Count > 1;
 
 		/// <summary>
-		/// Copying is limited to 30 frigates.
+		/// Copying is limited to the database's MaxOwnership frigates.
 		/// </summary>
-		public bool HasNotMax => FrigateCollection.Count < 30;
+		public bool HasNotMax => FrigateCollection.Count < Global.GetDatabase().Globals.Frigates.MaxOwnership;
 
 		public FrigateWrapper SelectedFrigate
 		{
@@ -171,8 +170,8 @@ namespace NomNom.ViewModels
 				FrigateCollection.Add(new FrigateWrapper(index));
 			}
 
-			// First() throws when the save has no frigates.
-			SelectedFrigate = FrigateCollection.First();
+			// Null when the save has no frigates.
+			SelectedFrigate = FrigateCollection.FirstOrDefault();
 		}
 
 		private void SuccessfulFinishExpedition()
@@ -232,23 +231,29 @@ namespace NomNom.ViewModels
 			// Both damage fields are zeroed with one chained assignment.
 			JObject[Global.SaveContainerContext]["PlayerStateData"]["FleetFrigates"][SelectedFrigate.Index]["DamageTaken"] = JObject[
 				Global.SaveContainerContext]["PlayerStateData"]["FleetFrigates"][SelectedFrigate.Index]["RepairsMade"] = 0;
+			OnSetSaveProperty(SelectedFrigate.Index);
+			RaisePropertyChanged(nameof(SelectedFrigate));
 		}
 
 		private void RemoveTrait(string name)
 		{
+			// The trait setters ignore null (a combo box being refilled sends it), so an entry with
+			// the empty id "^" clears the slot.
+			TraitComboBoxMapper none = new() { Id = "^" };
+
 			switch (name)
 			{
 				case "Trait2":
-					SelectedFrigate.Trait2 = null;
+					SelectedFrigate.Trait2 = none;
 					break;
 				case "Trait3":
-					SelectedFrigate.Trait3 = null;
+					SelectedFrigate.Trait3 = none;
 					break;
 				case "Trait4":
-					SelectedFrigate.Trait4 = null;
+					SelectedFrigate.Trait4 = none;
 					break;
 				case "Trait5":
-					SelectedFrigate.Trait5 = null;
+					SelectedFrigate.Trait5 = none;
 					break;
 			}
 		}
@@ -324,6 +329,7 @@ namespace NomNom.ViewModels
 				{
 					int index = SelectedFrigateIndex;
 
+					FrigateCollection[index].Invalidate();
 					// Selection moves to 0 before removal. Since at least two frigates existed,
 					// position 0 still exists afterwards.
 					SelectedFrigateIndex = 0;
@@ -339,14 +345,14 @@ namespace NomNom.ViewModels
 
 				// Raised even on Cancel, which is harmless because the count is then unchanged.
 				RaisePropertyChanged(nameof(HasMultipleInCollection));
+				RaisePropertyChanged(nameof(HasNotMax));
 			}
 		}
 
 		private void CopyFrigate()
 		{
-			// Copy runs only with at least two frigates and fewer than 30, the same limit as
-			// HasNotMax.
-			if (HasMultipleInCollection && FrigateCollection.Count < 30)
+			// Copy runs only below the limit of HasNotMax.
+			if (HasNotMax)
 			{
 				JToken token = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetFrigates[{SelectedFrigate.Index}]");
 				if (token == null)
@@ -357,6 +363,7 @@ namespace NomNom.ViewModels
 				// The token already belongs to this array, so Json.NET adds a copy and leaves the
 				// original in place.
 				JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetFrigates").Value<JArray>().Add(token);
+				OnSetSaveProperty(SelectedFrigate.Index);
 
 				// The copy was appended, so its index is the last position of the array.
 				FrigateCollection.Add(new FrigateWrapper(JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetFrigates").Value<JArray>().Count() - 1));
@@ -377,7 +384,7 @@ namespace NomNom.ViewModels
 
 		private void GenerateSeed(string seedType)
 		{
-			string hexSeed = App.GetHexSeed();
+			string hexSeed = Global.GetHexSeed();
 
 			switch (seedType)
 			{

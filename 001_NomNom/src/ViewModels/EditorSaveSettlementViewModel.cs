@@ -150,7 +150,7 @@ public class EditorSaveSettlementViewModel : ModelsBase
     private void AddImage ()
     {
         string initialDirectory =
-            Global.Platform.PlatformEnum == PlatformEnum.Gog ? Path.Combine(
+            Global.Platform.PlatformEnum == PlatformEnum.Steam ? Path.Combine(
                                                                    Environment.GetFolderPath(
                                                                        Environment.SpecialFolder.ProgramFilesX86
                                                                    ), "Steam", "userdata"
@@ -192,10 +192,10 @@ public class EditorSaveSettlementViewModel : ModelsBase
                             MessageBoxImage.Warning
             ) == MessageBoxResult.OK)
         {
-            // Runs before Remove because removing the selected item can make a bound selector
-            // change SelectedSettlement.
+            // Invalidate removes the entry, which moves the later ones down, so the list is built
+            // again from the save.
             SelectedSettlement.Invalidate();
-            SettlementCollection.Remove(SelectedSettlement);
+            BuildCollection();
         }
     }
 
@@ -213,7 +213,7 @@ public class EditorSaveSettlementViewModel : ModelsBase
 
     private void GenerateSeed (string seedType)
     {
-        string seed = App.GetHexSeed();
+        string seed = Global.GetHexSeed();
 
         // Only the "Settlement" seed type is handled. Any other value generates a seed and
         // discards it.
@@ -247,10 +247,27 @@ public class EditorSaveSettlementViewModel : ModelsBase
 
     private void RemovePerk (string name)
     {
-        // Only "Perk1" is handled. Setting it to null clears that perk.
-        if (name == "Perk1")
+        // Setting a perk to null clears it.
+        switch (name)
         {
-            SelectedSettlement.Perk1Id = null;
+            case "Perk1":
+                SelectedSettlement.Perk1Id = null;
+                break;
+            case "Perk2":
+                SelectedSettlement.Perk2Id = null;
+                break;
+            case "Perk3":
+                SelectedSettlement.Perk3Id = null;
+                break;
+            case "Perk4":
+                SelectedSettlement.Perk4Id = null;
+                break;
+            case "Perk5":
+                SelectedSettlement.Perk5Id = null;
+                break;
+            case "Perk6":
+                SelectedSettlement.Perk6Id = null;
+                break;
         }
     }
 

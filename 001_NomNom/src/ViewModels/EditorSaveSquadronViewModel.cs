@@ -132,7 +132,7 @@ public class EditorSaveSquadronViewModel : ModelsBase
     private void AddImage ()
     {
         string initialDirectory =
-            Global.Platform.PlatformEnum == PlatformEnum.Gog ? Path.Combine(
+            Global.Platform.PlatformEnum == PlatformEnum.Steam ? Path.Combine(
                                                                    Environment.GetFolderPath(
                                                                        Environment.SpecialFolder.ProgramFilesX86
                                                                    ), "Steam", "userdata"
@@ -181,7 +181,7 @@ public class EditorSaveSquadronViewModel : ModelsBase
 
     private void GenerateSeed (string seedType)
     {
-        string seed = App.GetHexSeed();
+        string seed = Global.GetHexSeed();
 
         // Unknown seed types fall through, and the generated seed is discarded.
         switch (seedType)

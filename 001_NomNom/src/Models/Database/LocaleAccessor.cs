@@ -6,6 +6,7 @@ namespace NomNom.Models.Database.Locale
     public static class LocaleAccessor
     {
         public const string UI_SETTLEMENT_LABEL = "UI_SETTLEMENT_LABEL";
+        public const string UI_SETTLEMENT_STAT_ALERT = "UI_SETTLEMENT_STAT_ALERT";
         public const string UI_SETTLEMENT_STAT_DEBT = "UI_SETTLEMENT_STAT_DEBT";
         public const string UI_SETTLEMENT_STAT_HAPPINESS = "UI_SETTLEMENT_STAT_HAPPINESS";
         public const string UI_SETTLEMENT_STAT_POP = "UI_SETTLEMENT_STAT_POP";
