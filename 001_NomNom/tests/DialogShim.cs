@@ -33,7 +33,7 @@ namespace Prism.Services.Dialogs
 
     public interface IDialogService
     {
-        void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback);
+        void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult>? callback = null);
     }
 }
 
@@ -41,7 +41,7 @@ namespace System.Windows
 {
     public enum MessageBoxButton { OK, OKCancel }
 
-    public enum MessageBoxImage { Warning, Error }
+    public enum MessageBoxImage { Error, Warning }
 
     public enum MessageBoxResult { None, OK, Cancel }
 
@@ -49,10 +49,13 @@ namespace System.Windows
     {
         public static string? LastText { get; set; }
 
+        /// <summary>The button the user "presses".</summary>
+        public static MessageBoxResult Result { get; set; } = MessageBoxResult.OK;
+
         public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, MessageBoxImage image)
         {
             LastText = text;
-            return MessageBoxResult.OK;
+            return Result;
         }
     }
 
