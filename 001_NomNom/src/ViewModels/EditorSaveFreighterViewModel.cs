@@ -170,7 +170,7 @@ namespace NomNom.ViewModels
         private void GenerateSeed(string seedType)
         {
             // A seed is always generated. An unrecognised seedType leaves every seed unchanged.
-            var seed = App.GetHexSeed();
+            var seed = Global.GetHexSeed();
             switch (seedType)
             {
                 case "HomeSeed":

@@ -379,7 +379,7 @@ namespace NomNom.ViewModels
         }
         private void GenerateSeed(string? variant)
         {
-            SelectedStarship!.Seed = App.GetHexSeed();
+            SelectedStarship!.Seed = Global.GetHexSeed();
             // With the "Name" variant, the ship's name becomes the new seed string.
             if (variant == "Name") SelectedStarship.Name = SelectedStarship.Seed;
         }

@@ -38,7 +38,7 @@ public class EditorSaveViewModel
     public string ActiveContext => Global.SaveContainer?.ActiveContext switch
     {
         SaveContextQueryEnum.Expedition => "Expedition",
-        SaveContextQueryEnum.Primary => "Primary",
+        SaveContextQueryEnum.Main => "Primary",
         _ => "None"
     };
 

@@ -376,7 +376,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
 
     private void GenerateSeed(string? variant)
     {
-        SelectedWeapon!.Seed = App.GetHexSeed();
+        SelectedWeapon!.Seed = Global.GetHexSeed();
         // The "Name" variant also sets the name to the new seed.
         if (variant == "Name")
         {
