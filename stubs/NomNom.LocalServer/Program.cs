@@ -1,11 +1,14 @@
 // Stand-in for the web servers the program calls, which can't be had here: the companion app's inventory endpoint, the
-// game's community mission endpoint, and the web pages the program links to (the Uri* resources), all on localhost.
-// Usage: dotnet run --project stubs/NomNom.LocalServer [-- PORT]   (default 5180, the port in the program's resources)
+// game's community mission endpoint, the update feed, and the web pages the program links to (the Uri* resources), all
+// on localhost.
+// Usage: dotnet run --project stubs/NomNom.LocalServer [-- PORT [FEED_VERSION]]   (default 5180, the port in the
+// program's resources; the update feed offers FEED_VERSION, default 0.0.0.0, so no update)
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
 using System.Text;
 
 var port = args.Length > 0 ? int.Parse(args[0]) : 5180;
+var feedVersion = args.Length > 1 ? Version.Parse(args[1]) : new Version(0, 0, 0, 0);
 var builder = WebApplication.CreateSlimBuilder();
 builder.WebHost.UseUrls($"http://localhost:{port}");
 var app = builder.Build();
@@ -28,6 +31,11 @@ app.MapGet("/assistant-inventory/{code}", (string code) =>
 
 // The game's community mission endpoint: a fixed mission.
 app.MapGet("/community-mission", () => Results.Json(new { missionId = 1, currentTier = 2, percentage = 40 }));
+
+// The update feed the update dialog reads (the AutoUpdater_NET_Release resource).
+app.MapGet("/update.xml", () => Results.Text(
+    $"<item><version>{feedVersion}</version><url>http://localhost:{port}/download</url><changelog>http://localhost:{port}/changelog</changelog></item>",
+    "application/xml"));
 
 // Every other address (the companion app's site, the customizer page, the sharing links) is a plain page naming it.
 app.MapFallback((HttpRequest request) => Results.Text($"Local stand-in page: {request.Path}{request.QueryString}"));
