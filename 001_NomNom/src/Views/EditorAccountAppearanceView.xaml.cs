@@ -13,4 +13,12 @@ public partial class EditorAccountAppearanceView : UserControl
         StaticI18N.RegisterFrameworkElement(this);
         InitializeComponent();
     }
+
+    /// <summary>
+    /// Filters the grid of the box whose text changed.
+    /// </summary>
+    private void Filter_TextChanged(object sender, TextChangedEventArgs e)
+    {
+        (DataContext as EditorAccountViewModelsBase)?.RefreshFilterCommand.Execute(e);
+    }
 }

@@ -1,4 +1,5 @@
 using NomNom.Models;
+using NomNom.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -17,6 +18,14 @@ public partial class EditorAccountCatalogueView : UserControl
     }
 
     #region Events
+
+    /// <summary>
+    /// Filters the grid of the box whose text changed.
+    /// </summary>
+    private void Filter_TextChanged(object sender, TextChangedEventArgs e)
+    {
+        (DataContext as EditorAccountViewModelsBase)?.RefreshFilterCommand.Execute(e);
+    }
 
     /// <summary>
     /// Handles double click on item.

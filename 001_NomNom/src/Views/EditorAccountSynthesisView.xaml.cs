@@ -19,6 +19,14 @@ public partial class EditorAccountSynthesisView : UserControl
     #region Events
 
     /// <summary>
+    /// Filters the grid of the box whose text changed.
+    /// </summary>
+    private void Filter_TextChanged(object sender, TextChangedEventArgs e)
+    {
+        (DataContext as EditorAccountViewModelsBase)?.RefreshFilterCommand.Execute(e);
+    }
+
+    /// <summary>
     /// Handles double click on item.
     /// </summary>
     private void DataGrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)

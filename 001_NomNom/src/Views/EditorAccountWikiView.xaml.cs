@@ -1,4 +1,5 @@
 using NomNom.Models;
+using NomNom.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -19,13 +20,21 @@ public partial class EditorAccountWikiView : UserControl
     #region Events
 
     /// <summary>
+    /// Filters the grid of the box whose text changed.
+    /// </summary>
+    private void Filter_TextChanged(object sender, TextChangedEventArgs e)
+    {
+        (DataContext as EditorAccountViewModelsBase)?.RefreshFilterCommand.Execute(e);
+    }
+
+    /// <summary>
     /// Handles double click on item.
     /// </summary>
     private void DataGrid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
     {
-        if (sender is DataGrid dataGrid && dataGrid.SelectedItem is ItemWrapper itemWrapper)
+        if (sender is DataGrid dataGrid && dataGrid.SelectedItem is WikiWrapper wikiWrapper)
         {
-            OpenItemDetailsWindow(itemWrapper);
+            OpenItemDetailsWindow(wikiWrapper);
         }
     }
 
@@ -35,7 +44,7 @@ public partial class EditorAccountWikiView : UserControl
 
     private void OpenItemDetailsCommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
     {
-        if (e.OriginalSource is DataGrid dataGrid && dataGrid.SelectedItem is ItemWrapper item)
+        if (e.OriginalSource is DataGrid dataGrid && dataGrid.SelectedItem is WikiWrapper item)
         {
             OpenItemDetailsWindow(item);
         }
@@ -43,7 +52,7 @@ public partial class EditorAccountWikiView : UserControl
 
     #endregion
 
-    private void OpenItemDetailsWindow(ItemWrapper inventoryItem)
+    private void OpenItemDetailsWindow(WikiWrapper inventoryItem)
     {
         var window = new ItemDetailsWindow(inventoryItem);
         window.ShowDialog();

@@ -20,4 +20,14 @@ public partial class ItemDetailsWindow : Window
             Requirements.ItemsSource = ((Requirement[])item.Data!.Requirements).Select(r => new { Item = Global.GetItem(r.Id), r.Amount }).ToList();
         }
     }
+
+    /// <summary>
+    /// The details of a wiki topic: its name, category, id and icon; it is made of nothing.
+    /// </summary>
+    public ItemDetailsWindow(WikiWrapper topic)
+    {
+        StaticI18N.RegisterFrameworkElement(this);
+        InitializeComponent();
+        DataContext = topic;
+    }
 }
