@@ -109,7 +109,6 @@ public class ManagerViewModel : BindableBase
             return;
 
         Global.Platform = new PlatformFolder(PathSave, platform);
-        PlatformFolder.MaxBackupCount = Settings.MaxBackupCount;
         Global.PlatformWrapper = new PlatformWrapper(Global.Platform);
         Global.AccountContainer = Global.Platform.GetAccountContainer();
         RaisePropertyChanged(nameof(Slots));

@@ -1,5 +1,4 @@
 using System.Globalization;
-using libNOM.io;
 using NomNom.Enums;
 using NomNom.Interfaces;
 
@@ -46,7 +45,7 @@ public class SettingsDialogViewModel : DialogBase, IInternationalization
     public int MaxBackupCount
     {
         get => Settings.MaxBackupCount;
-        set => PlatformFolder.MaxBackupCount = Settings.MaxBackupCount = value;
+        set => Settings.MaxBackupCount = value;
     }
 
     public double UnderfillInventoryPercentage
