@@ -24,7 +24,7 @@ public class AssistantTransferTests
               "Inventory_TechOnly": {{Inventory(Slot("^JET1#12345", 100, 0, 0))}},
               "ShipOwnership": [ { "Name": "", "Inventory": {{Inventory()}}, "Inventory_TechOnly": {{Inventory()}} } ],
               "Multitools": [ { "Name": "", "Store": {{Inventory()}} } ],
-              "VehicleOwnership": [ {{Vehicle(Slot("^LIGHT_GAS", 1, 0, 0))}}, {{Vehicle(Slot("^WIRE_COIL", 3, 0, 0))}}, {{Vehicle()}}, {{Vehicle()}} ],
+              "VehicleOwnership": [ {{Vehicle()}}, {{Vehicle(Slot("^WIRE_COIL", 3, 0, 0))}}, {{Vehicle()}}, {{Vehicle()}}, {{Vehicle(Slot("^LIGHT_GAS", 1, 0, 0))}}, {{Vehicle()}}, {{Vehicle(Slot("^PLANT_FIBRE", 2, 0, 0))}} ],
               "FreighterInventory": {{Inventory()}},
               "FreighterInventory_TechOnly": {{Inventory()}},
               "CookingIngredientsInventory": {{Inventory()}},
@@ -41,16 +41,17 @@ public class AssistantTransferTests
 
         dialog.OnDialogOpened(null!);
 
-        // Empty inventories and the hovercraft are left out; slots go row by row; technology counts once.
+        // Empty inventories and the hovercraft (the fifth exocraft) are left out; slots go row by row; technology counts once.
         Assert.Equal(
         [
             ("SUIT_INVENTORY_LABEL", AssistantInventoryTypeEnum.Exosuit, AssistantSubInventoryTypeEnum.Cargo, "FUEL_CELL 2, METAL_PLATE 5, RED_ORE 250"),
             ("SUIT_TECH_INVENTORY_LABEL", AssistantInventoryTypeEnum.Exosuit, AssistantSubInventoryTypeEnum.Tech, "JET1 1"),
-            ("Truck", AssistantInventoryTypeEnum.Colossus, AssistantSubInventoryTypeEnum.Cargo, "WIRE_COIL 3"),
+            ("Bike", AssistantInventoryTypeEnum.Nomad, AssistantSubInventoryTypeEnum.Cargo, "WIRE_COIL 3"),
+            ("Mech", AssistantInventoryTypeEnum.Minotaur, AssistantSubInventoryTypeEnum.Cargo, "PLANT_FIBRE 2"),
             ("BLD_STORAGE_NAME_L", AssistantInventoryTypeEnum.StorageContainer1, AssistantSubInventoryTypeEnum.Cargo, "CIRCUIT_BOARD 7"),
         ], dialog.Inventories.Select(i => (i.Name, i.Type, i.SubType, string.Join(", ", i.Slots.Select(s => $"{s.GameId} {s.Quantity}")))));
 
-        Assert.Equal("""{"name":"Truck","type":6,"subType":2,"slots":[{"gameId":"WIRE_COIL","quantity":3}]}""", JsonConvert.SerializeObject(dialog.Inventories[2]));
+        Assert.Equal("""{"name":"Bike","type":4,"subType":2,"slots":[{"gameId":"WIRE_COIL","quantity":3}]}""", JsonConvert.SerializeObject(dialog.Inventories[2]));
     }
 
     [Fact]
@@ -92,7 +93,7 @@ public class AssistantTransferTests
         Assert.Equal("EF34GH", dialog.ReturnedCode);
         Assert.True(dialog.IsStateReturn);
         Assert.False(dialog.IsStateSelection);
-        Assert.Equal(["SUIT_INVENTORY_LABEL", "Truck", "BLD_STORAGE_NAME_L"], JsonConvert.DeserializeObject<Assistant.Inventory[]>(received[2])!.Select(i => i.Name));
+        Assert.Equal(["SUIT_INVENTORY_LABEL", "Bike", "Mech", "BLD_STORAGE_NAME_L"], JsonConvert.DeserializeObject<Assistant.Inventory[]>(received[2])!.Select(i => i.Name));
 
         changes = 0;
         foreach (var inventory in dialog.Inventories) inventory.IsSelected = false;

@@ -44,13 +44,19 @@ public class CollectionTests
         vehicle.Export(save.Container.GetJsonObject(), FormatEnum.Json, Global.PATH_COLLECTION_VEHICLE);
         save.PlayerStateData["VehicleOwnership"]![1]!["Name"] = "Changed";
         save.PlayerStateData["VehicleOwnership"]![1]!["Inventory"]!["Slots"] = new JArray();
+        Settings.ModeAutosave = false;
+        Global.SaveContainerWrapper!.Unsynchronize();
+        Global.Write();
 
         var dialog = new CollectionDialogViewModel();
         dialog.OnDialogOpened(new DialogParameters("type=Vehicle&index=1"));
         dialog.SelectedItem = Assert.Single(dialog.Collection);
         dialog.CommandOkay.Execute();
+        Global.Write();
 
+        // The import is written with the save.
         Assert.True(JToken.DeepEquals(exported, save.PlayerStateData["VehicleOwnership"]![1]));
+        Assert.True(JToken.DeepEquals(exported, save.ReadFile()["BaseContext"]!["PlayerStateData"]!["VehicleOwnership"]![1]));
         Assert.Equal("Hauler", new VehicleWrapper(1).Name);
         Assert.Equal([1, 2, 3], new VehicleWrapper(1).CollectionData!.Preview);
     }

@@ -29,6 +29,19 @@ public class DatabaseTests
     }
 
     [Fact]
+    public void Every_sharing_link_that_a_section_builds_from_an_enum_value_has_its_address()
+    {
+        static IEnumerable<string> Keys<TEnum>(string section) where TEnum : struct, Enum => Enum.GetNames<TEnum>().Select(n => $"UriDiscordSharing{section}{n}");
+
+        // Frigates of the Normandy and deep space types share the "All" link.
+        var keys = Keys<PersistentBaseTypesEnum>("Base").Concat(Keys<libNOM.collect.Enums.PlaceTypeEnum>("Place")).Concat(Keys<ShipClassEnum>("Ship"))
+            .Concat(Keys<WeaponStatClassEnum>("Weapon")).Concat(Keys<FreighterSizeEnum>("Freighter")).Concat(Keys<CreatureTypeEnum>("Pet"))
+            .Concat(Keys<FrigateClassEnum>("Frigate").Where(k => !k.EndsWith("Normandy") && !k.EndsWith("DeepSpace")));
+
+        Assert.All(keys, key => Assert.NotNull(Properties.Resources.ResourceManager.GetString(key)));
+    }
+
+    [Fact]
     public void Items_of_a_game_version_leave_out_later_ones()
     {
         var older = Global.GetItems(GameVersionEnum.Omega)!;

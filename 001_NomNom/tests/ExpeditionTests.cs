@@ -22,6 +22,12 @@ public class ExpeditionTests
             }
             """);
         var vm = new EditorSaveExpeditionViewModel();
+        Settings.ModeAutosave = false;
+
+        // The final reward, edited alone, is written with the save.
+        vm.HasCollectedFinalReward = true;
+        Global.Write();
+        Assert.True(save.ReadFile().SelectToken("CommonStateData.SeasonState.HasCollectedFinalReward")!.Value<bool>());
 
         Assert.Equal([0, 0, 1], vm.Collection.Select(m => m.StageIndex));
         var last = vm.Collection[2];
@@ -29,7 +35,6 @@ public class ExpeditionTests
 
         last.CurrentValue = 20;
         last.IsRewardCollected = true;
-        vm.HasCollectedFinalReward = true;
 
         var state = save.Container.GetJsonObject().SelectToken("CommonStateData.SeasonState")!;
         Assert.Equal([1.0, 0.0, 20.0], state["MilestoneValues"]!.Values<double>());

@@ -92,17 +92,23 @@ public class InventoryTests
         var slot = At(cargo, 2, 1);
 
         slot.AddItem(Global.GetItem("^WIRE_COIL")!, 7, true);
-        slot.ReplaceItem("^CIRCUIT_BOARD");
+        slot.ReplaceItem("^RED_ORE");
 
-        Assert.Equal("^CIRCUIT_BOARD", Json(save, "Inventory")["Slots"]![1]!["Id"]!.Value<string>());
+        // A product replaced by a substance is saved as a substance.
+        Assert.Equal("^RED_ORE", Json(save, "Inventory")["Slots"]![1]!["Id"]!.Value<string>());
+        Assert.Equal("Substance", Json(save, "Inventory")["Slots"]![1]!["Type"]!["InventoryType"]!.Value<string>());
         Assert.Equal(7, Json(save, "Inventory")["Slots"]![1]!["Amount"]!.Value<int>());
-        Assert.Equal(Global.GetItem("^CIRCUIT_BOARD")!.Name, slot.DisplayName);
+        Assert.Equal(Global.GetItem("^RED_ORE")!.Name, slot.DisplayName);
 
-        // Deleting the first entry shifts the second down; its slot follows it.
+        // Deleting the first entry shifts the second down; its slot follows it. The emptied cell is refreshed whole.
+        var changed = new List<string?>();
+        At(cargo, 0, 0).PropertyChanged += (_, e) => changed.Add(e.PropertyName);
         At(cargo, 0, 0).DeleteItem();
 
         Assert.Equal(string.Empty, At(cargo, 0, 0).DisplayName);
-        Assert.Equal("^CIRCUIT_BOARD", Assert.Single(Json(save, "Inventory")["Slots"]!)["Id"]!.Value<string>());
+        Assert.Contains(null, changed);
+        Assert.False(At(cargo, 0, 0).IsOccupied);
+        Assert.Equal("^RED_ORE", Assert.Single(Json(save, "Inventory")["Slots"]!)["Id"]!.Value<string>());
         Assert.Equal(7, slot.Amount);
     }
 

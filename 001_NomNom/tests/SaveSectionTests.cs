@@ -153,6 +153,19 @@ public class SaveSectionTests
         Assert.Equal(2, editor.FrigateCollection.Count);
     }
 
+    [Fact]
+    public void A_frigate_changed_to_a_deep_space_one_offers_and_shows_the_deep_space_traits()
+    {
+        var save = CreateSave(new JObject { ["FleetFrigates"] = new JArray(Frigate("A")) });
+        var editor = new EditorSaveFrigateViewModel(Dialogs);
+
+        editor.SelectedTypeIndex = (int)FrigateClassEnum.DeepSpace;
+
+        Assert.Equal(["^FT_DEEP_1", "^FT_DEEP_2", "^FT_DEEP_3", "^FT_DEEP_4", "^FT_DEEP_5"], editor.SelectedFrigate.Traits.Select(t => t.Id));
+        Assert.Equal("^FT_DEEP_2", editor.SelectedFrigate.Trait2!.Id);
+        Assert.Equal("DeepSpace", save.PlayerStateData["FleetFrigates"]![0]!["FrigateClass"]!["FrigateClass"]!.Value<string>());
+    }
+
     private static SampleSave CreateSettlements() => CreateSave(new JObject
     {
         ["SettlementStatesV2"] = new JArray(Settlement("North", 10, "^SP_MARKET"), Settlement("Unused", 0), Settlement("South", 20)),

@@ -115,6 +115,7 @@ public class SectionTests
 
         alpha.Invalidate(out var removed);
         gamma.RebuildIndex(removed);
+        gamma.BaseStatDamage = 50;
         Global.Write();
 
         // Gamma, the active one, moved from 2 to 1, and the active index with it; a default takes the freed place.
@@ -124,6 +125,10 @@ public class SectionTests
         Assert.Equal(1, Written(save)["ActiveMultioolIndex"]!.Value<int>());
         Assert.True(gamma.IsPrimary);
         Assert.Equal("Gamma", gamma.Name);
+        // Its inventory and its name follow it to the new position.
+        Assert.Equal(50, multitools[1]!["Store"]!["BaseStatValues"]![0]!["Value"]!.Value<double>());
+        Assert.Equal(20, multitools[2]!["Store"]!["BaseStatValues"]![0]!["Value"]!.Value<double>());
+        Assert.StartsWith("[1] ", gamma.DisplayName);
     }
 
     [Fact]

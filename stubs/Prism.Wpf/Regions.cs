@@ -112,11 +112,12 @@ public sealed class RegionManager : IRegionManager
 
     private void Navigate(Region region, Type viewType)
     {
+        // The view already shown stays, as it is.
         var current = region.Host.Content;
+        if (current?.GetType() == viewType)
+            return;
         if (current is not null && !IsKeptAlive(current))
             region.Views.Remove(current.GetType());
-        else if (current?.GetType() == viewType)
-            return;
 
         Show(region, viewType);
     }

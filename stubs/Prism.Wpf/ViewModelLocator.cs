@@ -25,7 +25,8 @@ public static class ViewModelLocator
             : ns.EndsWith(".Views", StringComparison.Ordinal) ? ns[..^"Views".Length] + "ViewModels"
             : ns.Contains(".Views.", StringComparison.Ordinal) ? ReplaceLast(ns, ".Views.", ".ViewModels.")
             : ns + ".ViewModels";
-        return $"{ns}.{viewType.Name}ViewModel";
+        var name = viewType.Name.EndsWith("View", StringComparison.Ordinal) ? viewType.Name + "Model" : viewType.Name + "ViewModel";
+        return $"{ns}.{name}";
     }
 
     private static string ReplaceLast(string text, string oldValue, string newValue)

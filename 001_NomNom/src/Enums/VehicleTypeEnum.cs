@@ -5,8 +5,11 @@ namespace NomNom.Enums;
 /// </summary>
 public enum VehicleTypeEnum
 {
-    Hovercraft,
+    Buggy,
+    Bike,
     Truck,
+    WheeledBike,
+    Hovercraft,
     Submarine,
     Mech,
 }

@@ -815,6 +815,11 @@ public class FrigateWrapper : ModelsBase, IRenamable
                 frigateTraits = Global.GetDatabase().Globals.Frigates.Traits.Values.Where(t => !(t.IsDeepSpaceCommon || Global.GetDatabase().Globals.Frigates.DeepSpaceTraits.Contains(t.Id) || Global.GetDatabase().Globals.Frigates.NormandyTraits.Contains(t.Id)));
                 break;
         }
+        // Another type offers another pool: the list starts again.
+        if (!frigateTraits.Select(t => t.Id).SequenceEqual(Traits.Select(t => t.Id)))
+        {
+            Traits.Clear();
+        }
         foreach (var (i, t) in frigateTraits.Index())
         {
             var stat = Global.GetDatabase().Globals.Frigates.Stats[t.Type];
@@ -827,8 +832,8 @@ public class FrigateWrapper : ModelsBase, IRenamable
                 DisplayName = $"{StaticI18N.GetTranslation(t.Name)} ({StaticI18N.GetTranslation(stat.Name).Replace("%AMOUNT%", amount)})",
                 Id = t.Id
             };
-            // Entries are only appended past the current count, and existing mappers are kept as
-            // they are.
+            // Entries are only appended past the current count, and the mappers of the same pool
+            // are kept as they are.
             if (i >= Traits.Count)
             {
                 Traits.Add(traitMapper);

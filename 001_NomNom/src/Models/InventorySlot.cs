@@ -533,6 +533,9 @@ public class InventorySlot : ModelsBase
         _jsonIndex = -1;
         _inventory.SlotDoDeleteItem(oldIndex);
         OnSetSaveProperty(null, $"item in slot X{X}/Y{Y}");
+
+        // Colour, icon, amount and the Repair button follow the now empty slot.
+        PublicOnPropertyChanged();
     }
 
     /// <summary>
@@ -569,6 +572,8 @@ public class InventorySlot : ModelsBase
         // against a new maximum of 100 becomes 100.
         Item = Global.GetItem(id);
         ItemId = Item.Id;
+        // The type follows the new item, as AddItem writes it; settlement production has no type.
+        if (_inventory.OwnerEnum != TechnologyCategoryEnum.Settlement) JsonSlot["Type"]!["InventoryType"] = Item.InventoryType.ToString();
         AmountMax = GetMaxAmountForItemInInventory();
         Amount = Math.Min(Amount, AmountMax);
         SetInternationalizationProperties();

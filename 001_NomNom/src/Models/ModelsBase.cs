@@ -33,7 +33,7 @@ public abstract class ModelsBase : BindableBase
     /// <summary>
     /// Marks the loaded save as changed and, with autosave on, writes it at once.
     /// </summary>
-    protected static void OnSetSaveProperty(object? value, [CallerMemberName] string? name = null)
+    public static void OnSetSaveProperty(object? value, [CallerMemberName] string? name = null)
     {
         OnSetProperty(Global.SaveContainer, "save", value, name);
     }

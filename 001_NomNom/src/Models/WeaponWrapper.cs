@@ -616,6 +616,16 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
         if (_index > removedIndex)
         {
             _index--;
+
+            // The inventories, the collection item and the display name name the position too.
+            Inventories.Clear();
+            FillInventories();
+            foreach (var inventory in Inventories)
+            {
+                inventory.TechnologySlotsChanged += NotifyTechnologyProperty;
+            }
+            if (CollectionData is not null) CollectionData = Global.WeaponCollection.GetOrAdd(JObject, _index);
+            SetInternationalizationProperties();
         }
     }
     #endregion

@@ -153,6 +153,9 @@ public class AssistantTransferDialogViewModel : DialogBase
             if (type == VehicleTypeEnum.Hovercraft) continue;
             var assistantType = type switch
             {
+                VehicleTypeEnum.Buggy => AssistantInventoryTypeEnum.Roamer,
+                VehicleTypeEnum.Bike => AssistantInventoryTypeEnum.Nomad,
+                VehicleTypeEnum.WheeledBike => AssistantInventoryTypeEnum.Pilgrim,
                 VehicleTypeEnum.Truck => AssistantInventoryTypeEnum.Colossus,
                 VehicleTypeEnum.Submarine => AssistantInventoryTypeEnum.Nautilon,
                 VehicleTypeEnum.Mech => AssistantInventoryTypeEnum.Minotaur,

@@ -287,7 +287,11 @@ public class CollectionDialogViewModel : DialogBase, IInternationalization
     public DelegateCommand CommandOkay => _commandOkay ?? (_commandOkay = new DelegateCommand(Okay));
     private void Okay()
     {
-        SelectedItem?.Import(Global.SaveContainer.GetJsonObject(), _index);
+        if (SelectedItem is not null)
+        {
+            SelectedItem.Import(Global.SaveContainer.GetJsonObject(), _index);
+            Models.ModelsBase.OnSetSaveProperty(SelectedItem, $"{_type}[{_index}]");
+        }
         CloseDialog(ButtonResult.OK);
     }
 

@@ -155,6 +155,7 @@ namespace NomNom.ViewModels
                 SetProperty(ref _selectedPlace, value);
                 // The index is raised with the place so that bindings on either stay in step.
                 RaisePropertyChanged(nameof(SelectedPlaceIndex));
+                RaisePropertyChanged(nameof(PlaceType));
             }
         }
 

@@ -23,7 +23,7 @@ namespace NomNom.ViewModels
         public bool HasCollectedFinalReward
         {
             get => JObject.SelectToken("CommonStateData.SeasonState.HasCollectedFinalReward")?.Value<bool>() ?? false;
-            set => JObject["CommonStateData"]["SeasonState"]["HasCollectedFinalReward"] = value;
+            set => OnSetSaveProperty(JObject["CommonStateData"]["SeasonState"]["HasCollectedFinalReward"] = value);
         }
         public DateTime StartTime
         {

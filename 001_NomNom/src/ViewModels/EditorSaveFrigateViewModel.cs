@@ -63,6 +63,7 @@ namespace NomNom.ViewModels
 				// it.
 				RaisePropertyChanged(nameof(SelectedFrigateIndex));
 				RaisePropertyChanged(nameof(SelectedClassIndex));
+				RaisePropertyChanged(nameof(SelectedRaceIndex));
 				RaisePropertyChanged(nameof(SelectedTypeIndex));
 			}
 		}

@@ -100,6 +100,7 @@ namespace NomNom.ViewModels
                 // Every stat value and limit depends on the selected ship, so all of them are
                 // re-raised on a change of selection.
                 SetProperty(ref _selectedStarship, value);
+                _selectedStarshipIndex = StarshipCollection.IndexOf(value!);
                 RaisePropertyChanged("SelectedStarshipIndex");
                 RaisePropertyChanged("SelectedClassIndex");
                 RaisePropertyChanged("SelectedTypeIndex");

@@ -43,8 +43,8 @@ public class EditorSaveVehicleViewModel : ModelsBase
         set
         {
             SetProperty(ref _selectedVehicle, value);
-            // Also notifies SelectedVehicleIndex so a bound selector re-reads the index whenever
-            // the selected wrapper changes.
+            // The index follows the selected wrapper, so that both bound selectors open on it.
+            _selectedVehicleIndex = VehicleCollection.IndexOf(value);
             RaisePropertyChanged(nameof(SelectedVehicleIndex));
         }
     }

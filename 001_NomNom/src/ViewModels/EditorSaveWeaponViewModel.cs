@@ -79,6 +79,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
             // Every bound property below reads through the selected wrapper, so all of them are
             // re-raised when the selection changes.
             _ = SetProperty(ref _selectedWeapon, value);
+            _selectedWeaponIndex = WeaponCollection.IndexOf(value!);
             RaisePropertyChanged(nameof(SelectedWeaponIndex));
             RaisePropertyChanged(nameof(SelectedClassIndex));
             RaisePropertyChanged(nameof(SelectedTypeIndex));

@@ -3,6 +3,7 @@ using libNOM.io;
 using libNOM.io.Enums;
 using NomNom.Models;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using Prism.Services.Dialogs;
@@ -35,6 +36,18 @@ public class ManagerViewModel : BindableBase
 
         // A platform opened before (the manager is shown again) stays, with the save loaded from it.
         if (Global.PlatformWrapper is null)
+            Open();
+
+        // A folder set in the welcome or settings dialog is shown and opened here.
+        Global.EventAgregator.GetEvent<SavePathChangedEvent>().Subscribe(OnSavePathChanged, ThreadOption.UIThread);
+    }
+
+    private void OnSavePathChanged()
+    {
+        RaisePropertyChanged(nameof(PathSave));
+
+        // Once a save is loaded, its platform stays until Open is pressed, so that the save is written where it was read.
+        if (Global.SaveContainerWrapper is null)
             Open();
     }
 
