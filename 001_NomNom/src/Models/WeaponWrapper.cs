@@ -363,12 +363,6 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
 
         FillInventories();
 
-        // The installed-technology flags follow every technology change in the inventories.
-        foreach (var inventory in Inventories)
-        {
-            inventory.TechnologySlotsChanged += NotifyTechnologyProperty;
-        }
-
         // Collection data is only attached for the main context. In other contexts Type falls back
         // to resource or stats.
         if (Global.SaveContainer.ActiveContext == libNOM.io.Enums.SaveContextQueryEnum.Main)
@@ -424,6 +418,12 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
         };
 
         AddToInventories<InventoryWeapon>(inventories);
+
+        // The installed-technology flags follow every technology change in the inventories.
+        foreach (var inventory in Inventories)
+        {
+            inventory.TechnologySlotsChanged += NotifyTechnologyProperty;
+        }
     }
 
     #endregion
@@ -620,10 +620,6 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
             // The inventories, the collection item and the display name name the position too.
             Inventories.Clear();
             FillInventories();
-            foreach (var inventory in Inventories)
-            {
-                inventory.TechnologySlotsChanged += NotifyTechnologyProperty;
-            }
             if (CollectionData is not null) CollectionData = Global.WeaponCollection.GetOrAdd(JObject, _index);
             SetInternationalizationProperties();
         }
