@@ -19,7 +19,7 @@ public class DiscoveryTests
           "WarpsLastSpaceBattle": 0,
           "Stats": [ { "GroupId": "^GLOBAL_STATS", "Stats": [ { "Id": "^DIST_WARP", "Value": { "IntValue": 5000 } } ] } ],
           "PrimaryShip": 0,
-          "ShipOwnership": [ { "BaseStatValues": [] } ],
+          "ShipOwnership": [ { "Inventory": { "BaseStatValues": [ { "BaseStatID": "^SHIP_HYPERDRIVE", "Value": 37.46 } ] } } ],
           "TeleportEndpoints": [
             { "Name": "A", "TeleporterType": "Base", "Position": [ 1.0, 2.0, 3.0 ], "Facing": [ 0.0, 0.0, 1.0 ], "UniverseAddress": { "RealityIndex": 3, "GalacticAddress": { "VoxelX": 100, "VoxelY": -5, "VoxelZ": -200, "SolarSystemIndex": 427, "PlanetIndex": 2 } } },
             { "Name": "B", "TeleporterType": "Base", "Position": [ 4.0, 5.0, 6.0 ], "Facing": [ 1.0, 0.0, 0.0 ], "UniverseAddress": { "RealityIndex": 0, "GalacticAddress": { "VoxelX": 1, "VoxelY": 2, "VoxelZ": 3, "SolarSystemIndex": 4, "PlanetIndex": 1 } } },
@@ -97,6 +97,8 @@ public class DiscoveryTests
         Assert.True(vm.IsFreighterInSelectedSystem);
         Assert.True(vm.IsPlayerInDestinationSystem);
         Assert.False(vm.IsNexusInCurrentSystem);
+        // The ship's hyperdrive adds to the default range of 100.
+        Assert.Equal(137.5, vm.DistancePerJump);
     }
 
     [Fact]

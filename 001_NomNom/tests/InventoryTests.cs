@@ -113,6 +113,26 @@ public class InventoryTests
     }
 
     [Fact]
+    public void A_production_slot_is_emptied_and_filled_on_its_own_entry()
+    {
+        var save = new SampleSave(new JObject
+        {
+            ["SettlementStatesV2"] = new JArray(new JObject { ["ProductionState"] = new JArray(
+                new JObject { ["ElementId"] = "^METAL_PLATE", ["Amount"] = 5 }, new JObject { ["ElementId"] = "^RED_ORE", ["Amount"] = 3 }) }),
+        }.ToString());
+        var production = new InventorySettlement(0);
+
+        At(production, 0, 0).DeleteItem();
+        Assert.False(At(new InventorySettlement(0), 0, 0).IsOccupied);
+        At(production, 1, 0).Amount = 4;
+        At(production, 0, 0).AddItem(Global.GetItem("^WIRE_COIL")!, 2, true);
+
+        var entries = save.PlayerStateData["SettlementStatesV2"]![0]!["ProductionState"]!;
+        Assert.Equal(["^WIRE_COIL", "^RED_ORE"], entries.Select(e => e["ElementId"]!.Value<string>()));
+        Assert.Equal([2, 4], entries.Select(e => e["Amount"]!.Value<int>()));
+    }
+
+    [Fact]
     public void Repairing_clears_a_partial_damage()
     {
         var (save, _, tech) = CreateSuit(Item("Technology", "^JET1", 0, 0, damage: 0.3));

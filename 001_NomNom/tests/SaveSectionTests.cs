@@ -183,6 +183,8 @@ public class SaveSectionTests
         Assert.Equal(["^SP_MARKET", "^SP_FESTIVAL#42"], save.PlayerStateData["SettlementStatesV2"]![0]!["Perks"]!.Values<string>().Take(2));
 
         editor.RemovePerkCommand.Execute("Perk2");
+        // A perk box that loses its list on a change of settlement sends null: it removes nothing.
+        settlement.Perk1Id = null;
 
         Assert.Equal(["^SP_MARKET", "^"], save.PlayerStateData["SettlementStatesV2"]![0]!["Perks"]!.Values<string>().Take(2));
         Assert.Null(settlement.Perk2Id);

@@ -41,6 +41,24 @@ public class WriteTests
     }
 
     [Fact]
+    public void The_loaded_save_shows_unsynced_and_is_written_to_its_own_file_after_another_open()
+    {
+        Settings.ModeAutosave = false;
+        var save = CreateSave();
+        var raised = new List<string?>();
+        Global.SaveContainerWrapper!.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+
+        new Suit().Energy = 42;
+        Assert.Contains(nameof(ContainerWrapper.IsSynced), raised);
+
+        // The manager's Open on the same folder replaces the platform.
+        Global.Platform = new libNOM.io.PlatformFolder(save.Folder, libNOM.io.Enums.PlatformEnum.Steam);
+        Global.Write();
+
+        Assert.Equal(42, save.ReadFile()["BaseContext"]!["PlayerStateData"]!["Energy"]!.ToObject<int>());
+    }
+
+    [Fact]
     public void Writing_leaves_the_unedited_file_alone()
     {
         Settings.ModeAutosave = false;

@@ -39,6 +39,11 @@ namespace NomNom.Models
 
         public IContainer Data { get; }
 
+        /// <summary>
+        /// The platform the container came from; a later Open replaces Global.Platform, not this.
+        /// </summary>
+        private readonly IPlatform _platform = Global.Platform!;
+
         public Record Database => Global.GetDatabase(Data.GameVersion);
 
         public TreeNode? Tree
@@ -143,7 +148,7 @@ namespace NomNom.Models
             DisplayVersion = Data.GameVersion.Humanize();
         }
 
-        public void Backup() => Global.Platform.CreateBackup(Data);
+        public void Backup() => _platform.CreateBackup(Data);
 
         public void Export()
         {
@@ -158,8 +163,8 @@ namespace NomNom.Models
         {
             if (IsCompatible)
             {
-                Log.Information($"[{Global.Platform.PlatformEnum.Humanize()}] [{Identifier}] Loading...");
-                Global.Platform.Load(Data);
+                Log.Information($"[{_platform.PlatformEnum.Humanize()}] [{Identifier}] Loading...");
+                _platform.Load(Data);
             }
         }
 
@@ -171,13 +176,13 @@ namespace NomNom.Models
 
         public void Rebuild(JObject jsonObject)
         {
-            Global.Platform.Rebuild(Data, jsonObject);
+            _platform.Rebuild(Data, jsonObject);
             RaisePropertyChanged(nameof(IsSynced));
         }
 
         public void Reload()
         {
-            Global.Platform.Reload(Data);
+            _platform.Reload(Data);
             RaisePropertyChanged(nameof(IsSynced));
         }
 
@@ -192,11 +197,11 @@ namespace NomNom.Models
             // Backups are not written in place. They go through the platform's restore instead.
             if (Data.IsBackup)
             {
-                Global.Platform.RestoreBackup(Data, true);
+                _platform.RestoreBackup(Data, true);
             }
             else
             {
-                Global.Platform.Write(Data);
+                _platform.Write(Data);
             }
         }
     }

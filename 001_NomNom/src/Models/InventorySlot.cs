@@ -407,7 +407,8 @@ public class InventorySlot : ModelsBase
         {
             // The seed suffix is stripped so the id matches the item database key.
             _itemId = _inventory.OwnerEnum == TechnologyCategoryEnum.Settlement ? JsonSlot["ElementId"].Value<string>() : JsonSlot["Id"].Value<string>().Split('#')[0];
-            Item = Global.GetItem(_itemId);
+            // An emptied production slot holds the empty id "^".
+            Item = _itemId == "^" ? null : Global.GetItem(_itemId);
         }
 
         SetInternationalizationProperties();
@@ -439,8 +440,9 @@ public class InventorySlot : ModelsBase
             return;
         }
 
-        // An existing JSON entry is kept, and only its id and amount are replaced.
-        if (IsOccupied)
+        // An existing JSON entry is kept, and only its id and amount are replaced. A settlement
+        // production slot always has its entry, empty or not.
+        if (IsOccupied || _inventory.OwnerEnum == TechnologyCategoryEnum.Settlement)
         {
             // Replace contents
             ReplaceItem(item.Id);
@@ -526,12 +528,21 @@ public class InventorySlot : ModelsBase
         _itemId = null;
         SetInternationalizationProperties();
 
-        // The index is set to -1 before the inventory deletes the entry. RebuildIndex only lowers
-        // indexes above the removed one, so this slot stays at -1 and the guard above stops a
-        // second delete.
-        int oldIndex = _jsonIndex;
-        _jsonIndex = -1;
-        _inventory.SlotDoDeleteItem(oldIndex);
+        // A settlement production slot is a fixed entry by position, so it is emptied in place.
+        // Elsewhere the index is set to -1 before the inventory deletes the entry. RebuildIndex
+        // only lowers indexes above the removed one, so this slot stays at -1 and the guard above
+        // stops a second delete.
+        if (_inventory.OwnerEnum == TechnologyCategoryEnum.Settlement)
+        {
+            JsonSlot["ElementId"] = "^";
+            JsonSlot["Amount"] = 0;
+        }
+        else
+        {
+            int oldIndex = _jsonIndex;
+            _jsonIndex = -1;
+            _inventory.SlotDoDeleteItem(oldIndex);
+        }
         OnSetSaveProperty(null, $"item in slot X{X}/Y{Y}");
 
         // Colour, icon, amount and the Repair button follow the now empty slot.

@@ -55,7 +55,17 @@ public abstract class ModelsBase : BindableBase
 
         container.IsSynced = false;
 
+        // The loaded save goes through its wrapper: the manager shows it unsynced, and it is
+        // written to the platform it came from.
+        ContainerWrapper? save = container == Global.SaveContainerWrapper?.Data ? Global.SaveContainerWrapper : null;
+        save?.Unsynchronize();
+
         if (Settings.ModeAutosave)
-            Global.Platform?.Write(container);
+        {
+            if (save is not null)
+                save.Write();
+            else
+                Global.Platform?.Write(container);
+        }
     }
 }

@@ -84,7 +84,11 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 		}
 		set
 		{
+			// Null is ignored: a perk box sends it when its list is swapped or emptied, as on a change
+			// of settlement. The empty id "^" clears the slot.
 			if (value == null)
+				return;
+			if (value.Id == "^")
 			{
 				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Perks"][0] = "^";
 			}
@@ -156,6 +160,8 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 		set
 		{
 			if (value == null)
+				return;
+			if (value.Id == "^")
 			{
 				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Perks"][1] = "^";
 			}
@@ -215,6 +221,8 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 		set
 		{
 			if (value == null)
+				return;
+			if (value.Id == "^")
 			{
 				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Perks"][2] = "^";
 			}
@@ -274,6 +282,8 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 		set
 		{
 			if (value == null)
+				return;
+			if (value.Id == "^")
 			{
 				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Perks"][3] = "^";
 			}
@@ -333,6 +343,8 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 		set
 		{
 			if (value == null)
+				return;
+			if (value.Id == "^")
 			{
 				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Perks"][4] = "^";
 			}
@@ -392,6 +404,8 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 		set
 		{
 			if (value == null)
+				return;
+			if (value.Id == "^")
 			{
 				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Perks"][5] = "^";
 			}

@@ -50,6 +50,9 @@ namespace NomNom.ViewModels
 
         public bool HasMultipleInCollection => BaseCollection.Count > 1;
 
+        // False outside the Main context, where the wrappers get no collection data.
+        public bool HasCollectionData => SelectedBase?.CollectionData is not null;
+
         public BaseWrapper SelectedBase
         {
             get => _selectedBase;
@@ -58,6 +61,7 @@ namespace NomNom.ViewModels
                 SetProperty(ref _selectedBase, value);
                 RaisePropertyChanged(nameof(SelectedBaseIndex));
                 RaisePropertyChanged(nameof(SelectedTypeIndex));
+                RaisePropertyChanged(nameof(HasCollectionData));
             }
         }
 

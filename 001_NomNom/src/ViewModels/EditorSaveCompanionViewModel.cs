@@ -51,6 +51,7 @@ public class EditorSaveCompanionViewModel : ModelsBase
             RaisePropertyChanged("SelectedCompanionIndex");
             RaisePropertyChanged("SelectedBiomeIndex");
             RaisePropertyChanged("SelectedTypeIndex");
+            RaisePropertyChanged("HasCollectionData");
         }
     }
     public int SelectedCompanionIndex
@@ -94,6 +95,8 @@ public class EditorSaveCompanionViewModel : ModelsBase
     private static JObject JObject => Global.SaveContainer.GetJsonObject();
     public bool ShowFur => Global.SaveContainer.IsVersion350Prisms;
     public bool ShowBattle => Global.SaveContainer.IsVersion630XenoArena;
+    // False outside the Main context, where the wrappers get no collection data.
+    public bool HasCollectionData => SelectedCompanion?.CollectionData is not null;
     public ObservableCollection<CompanionWrapper> CompanionCollection { get; } = [];
     public ObservableCollection<string> ExportTypes { get; } = [];
     public List<string> Biomes { get; } = [];

@@ -226,8 +226,14 @@ namespace NomNom.ViewModels
                 RaisePropertyChanged(nameof(IsPlayerInSelectedSystem));
                 RaisePropertyChanged(nameof(IsFreighterInSelectedSystem));
                 RaisePropertyChanged(nameof(IsNexusInSelectedSystem));
+                RaisePropertyChanged(nameof(IsTeleportEndpointSelected));
             }
         }
+
+        /// <summary>
+        /// Gets a value indicating whether an endpoint is selected, which Travel and Delete need.
+        /// </summary>
+        public bool IsTeleportEndpointSelected => SelectedTeleportEndpoint != null;
 
         /// <summary>
         /// Gets or sets the selected teleport endpoint index.
@@ -743,7 +749,7 @@ namespace NomNom.ViewModels
             /**
              * Get the player's ship's hyperdrive addition.
              */
-            double addition = (double?)JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.ShipOwnership[{primaryShip}].BaseStatValues[?(@.BaseStatID == '^SHIP_HYPERDRIVE')].Value") ?? 0.0D;
+            double addition = (double?)JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.ShipOwnership[{primaryShip}].Inventory.BaseStatValues[?(@.BaseStatID == '^SHIP_HYPERDRIVE')].Value") ?? 0.0D;
 
             /**
              * Get the default hyperdrive range as calculated from all preceding additions.
@@ -2209,6 +2215,7 @@ namespace NomNom.ViewModels
             // the same view for this collection.
             TeleportEndpointsViewSource.SortDescriptions.Add(new SortDescription("Type", ListSortDirection.Ascending));
             TeleportEndpointsViewSource.Refresh();
+            SelectedTeleportEndpoint = TeleportEndpoints.FirstOrDefault();
         }
 
         /// <summary>
@@ -2224,6 +2231,7 @@ namespace NomNom.ViewModels
                 PlaceCollection.Add(Global.PlaceCollection.GetOrAdd(JObject, i));
             }
 
+            SelectedPlace = PlaceCollection.FirstOrDefault();
             RaisePropertyChanged(nameof(HasPlace));
         }
 
@@ -2293,6 +2301,8 @@ namespace NomNom.ViewModels
             // When deletedIndex is 0, the selection ends on what was the second place. RemoveAt
             // throws on an empty collection.
             PlaceCollection.RemoveAt(deletedIndex);
+            SelectedPlace = PlaceCollection.FirstOrDefault();
+            RaisePropertyChanged(nameof(HasPlace));
         }
 
         private void ExportCollection()

@@ -120,6 +120,8 @@ namespace NomNom.ViewModels
         private static JObject JObject => Global.SaveContainer.GetJsonObject();
 
         public FreighterWrapper Freighter { get; set; }
+        // False outside the Main context, where the wrapper gets no collection data.
+        public bool HasCollectionData => Freighter.CollectionData is not null;
         public ObservableCollection<string> ExportTypes { get; } = [];
         public ObservableCollection<string> Classes { get; } = [];
         public List<string> Types { get; } = [];

@@ -53,6 +53,11 @@ namespace NomNom.ViewModels
 		/// </summary>
 		public bool HasNotMax => FrigateCollection.Count < Global.GetDatabase().Globals.Frigates.MaxOwnership;
 
+		/// <summary>
+		/// False outside the Main context, where the wrappers get no collection data.
+		/// </summary>
+		public bool HasCollectionData => SelectedFrigate?.CollectionData is not null;
+
 		public FrigateWrapper SelectedFrigate
 		{
 			get => _selectedFrigate;
@@ -65,6 +70,7 @@ namespace NomNom.ViewModels
 				RaisePropertyChanged(nameof(SelectedClassIndex));
 				RaisePropertyChanged(nameof(SelectedRaceIndex));
 				RaisePropertyChanged(nameof(SelectedTypeIndex));
+				RaisePropertyChanged(nameof(HasCollectionData));
 			}
 		}
 
@@ -342,6 +348,9 @@ namespace NomNom.ViewModels
 						// shift its own index.
 						item.RebuildIndex(index);
 					}
+
+					// Removing the selected frigate #0 leaves the list without a selection.
+					SelectedFrigate = FrigateCollection[0];
 				}
 
 				// Raised even on Cancel, which is harmless because the count is then unchanged.

@@ -247,26 +247,29 @@ public class EditorSaveSettlementViewModel : ModelsBase
 
     private void RemovePerk (string name)
     {
-        // Setting a perk to null clears it.
+        // The perk setters ignore null (a perk box being refilled sends it), so an entry with the
+        // empty id "^" clears the slot.
+        TraitComboBoxMapper none = new() { Id = "^" };
+
         switch (name)
         {
             case "Perk1":
-                SelectedSettlement.Perk1Id = null;
+                SelectedSettlement.Perk1Id = none;
                 break;
             case "Perk2":
-                SelectedSettlement.Perk2Id = null;
+                SelectedSettlement.Perk2Id = none;
                 break;
             case "Perk3":
-                SelectedSettlement.Perk3Id = null;
+                SelectedSettlement.Perk3Id = none;
                 break;
             case "Perk4":
-                SelectedSettlement.Perk4Id = null;
+                SelectedSettlement.Perk4Id = none;
                 break;
             case "Perk5":
-                SelectedSettlement.Perk5Id = null;
+                SelectedSettlement.Perk5Id = none;
                 break;
             case "Perk6":
-                SelectedSettlement.Perk6Id = null;
+                SelectedSettlement.Perk6Id = none;
                 break;
         }
     }

@@ -51,8 +51,17 @@ public class EditorSaveSquadronViewModel : ModelsBase
     public PilotWrapper? SelectedPilot
     {
         get;
-        set => SetProperty(ref field, value);
+        set
+        {
+            SetProperty(ref field, value);
+            RaisePropertyChanged(nameof(HasCollectionData));
+        }
     }
+
+    /// <summary>
+    /// False outside the Main context, where the wrappers get no collection data.
+    /// </summary>
+    public bool HasCollectionData => SelectedPilot?.CollectionData is not null;
 
     public int SelectedPilotIndex
     {

@@ -58,8 +58,11 @@ namespace NomNom.ViewModels
             set
             {
                 SetProperty(ref _selectedOutfit, value);
+                RaisePropertyChanged(nameof(HasOutfit));
             }
         }
+        // False outside the Main context, where no outfits are listed.
+        public bool HasOutfit => SelectedOutfit is not null;
         public int SelectedOutfitIndex
         {
             get => _selectedOutfitIndex;

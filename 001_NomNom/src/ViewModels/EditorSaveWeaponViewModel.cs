@@ -65,6 +65,9 @@ public class EditorSaveWeaponViewModel : ModelsBase
 
     public bool HasMultipleInCollection => WeaponCollection.Count > 1;
 
+    // False outside the Main context, where the wrappers get no collection data.
+    public bool HasCollectionData => SelectedWeapon?.CollectionData is not null;
+
     public ObservableCollection<string> ExportTypes { get; } = [];
 
     public List<string> Classes { get; } = [];
@@ -93,6 +96,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
             RaisePropertyChanged(nameof(BaseStatScanMax));
             RaisePropertyChanged(nameof(BaseStatScan));
             RaisePropertyChanged(nameof(BaseStatScanMin));
+            RaisePropertyChanged(nameof(HasCollectionData));
         }
     }
 
