@@ -78,6 +78,11 @@ public class AccountTests
         Assert.Equal(["^METAL_PLATE"], account["SeenProducts"]!.Values<string>());
         Assert.Equal(["^RED_ORE"], account["SeenSubstances"]!.Values<string>());
         Assert.Equal(["^JET1"], account["SeenTechnologies"]!.Values<string>());
+
+        // With no account loaded the flag is not stored, and nothing throws.
+        Global.AccountContainer = null;
+        Global.GetItem("^RED_ORE")!.IsAccountSeen = false;
+        Assert.False(Global.GetItem("^RED_ORE")!.IsAccountSeen);
     }
 
     [Fact]

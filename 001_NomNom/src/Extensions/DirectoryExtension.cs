@@ -92,7 +92,8 @@ public static class DirectoryExtension
             path = Path.GetDirectoryName(path);
         }
 
-        if (!Directory.Exists(path))
+        // A bare file name has no folder part to create.
+        if (!string.IsNullOrEmpty(path) && !Directory.Exists(path))
         {
             Directory.CreateDirectory(path);
         }

@@ -12,6 +12,6 @@ public class ReferenceEqualityComparer : EqualityComparer<object>
 
     public override int GetHashCode(object obj)
     {
-        return obj == null ? 0 : obj.GetHashCode();
+        return obj == null ? 0 : System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(obj);
     }
 }

@@ -33,14 +33,11 @@ public class InventorySlot : ModelsBase
         {
             if (IsTechnology)
             {
-                if (IsDamageable)
+                if (IsDamageable && ! IsFullyRepaired)
                 {
-                    if (! IsFullyRepaired)
-                    {
-                        // For damaged technology, not installed shows the info colour and
-                        // installed but damaged shows the warning colour.
-                        return (! IsFullyInstalled) ? COLOR_INFO : COLOR_WARNING;
-                    }
+                    // For damaged technology, not installed shows the info colour and
+                    // installed but damaged shows the warning colour.
+                    return (! IsFullyInstalled) ? COLOR_INFO : COLOR_WARNING;
                 }
                 else if (IsProceduralTechAndOverloaded)
                 {

@@ -83,7 +83,12 @@ namespace NomNom.Models
                     return;
                 }
 
-                var json = Global.AccountContainer.GetJsonObject();
+                var json = Global.AccountContainer?.GetJsonObject();
+
+                if (json is null)
+                {
+                    return;
+                }
 
                 var propertyName = IsProduct ? "SeenProducts" :
                                    IsSubstance ? "SeenSubstances" :

@@ -553,7 +553,7 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 	{
 		get
 		{
-			var stat = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].PendingJudgementType.SettlementJudgementType").Value<string>();
+			var stat = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].PendingJudgementType.SettlementJudgementType")?.Value<string>();
 			if (stat is null)
 				return -1;
 			try

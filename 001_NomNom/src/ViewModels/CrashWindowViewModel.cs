@@ -294,5 +294,6 @@ public class CrashWindowViewModel : BindableBase, IInternationalization
     public void SetInternationalizationProperties()
     {
         Timestamp = _timestamp.ToString("G", Settings.Culture);
+        RaisePropertyChanged(nameof(Timestamp));
     }
 }

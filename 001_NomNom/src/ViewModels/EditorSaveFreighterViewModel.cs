@@ -124,7 +124,7 @@ namespace NomNom.ViewModels
         public bool HasCollectionData => Freighter.CollectionData is not null;
         public ObservableCollection<string> ExportTypes { get; } = [];
         public ObservableCollection<string> Classes { get; } = [];
-        public List<string> Types { get; } = [];
+        public ObservableCollection<string> Types { get; } = [];
         public ObservableCollection<string> Races { get; } = [];
 
         private Prism.Commands.DelegateCommand _commandAddImage;

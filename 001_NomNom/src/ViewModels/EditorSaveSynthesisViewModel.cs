@@ -13,7 +13,7 @@ public class EditorSaveSynthesisViewModel : EditorAccountViewModelsBase
     /// Matched against ItemWrapper.Id with exact, case-sensitive equality. These rows are hidden
     /// only while HideRebuyable is set.
     /// </summary>
-    private static readonly string[] ITEMS_REBUYABLE = ["^MYSTERY_BEACON", "^MYSERTY_TRACKER", "^ODD_EGG"];
+    private static readonly string[] ITEMS_REBUYABLE = ["^MYSTERY_BEACON", "^MYSTERY_TRACKER", "^ODD_EGG"];
 
     private bool _hideRebuyable;
 

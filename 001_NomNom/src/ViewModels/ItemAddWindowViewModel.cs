@@ -136,7 +136,10 @@ public class ItemAddWindowViewModel : BindableBase, IInternationalization
     /// through search.
     /// </summary>
     private readonly string[] _CategoryBlacklist = {
+        I18N_BLACKLIST_CATEGORY_BUILDING_PART,
+        I18N_BLACKLIST_CATEGORY_CUSTOMISATION_PART,
         I18N_BLACKLIST_CATEGORY_EMOTE,
+        I18N_BLACKLIST_CATEGORY_MAINTENANCE,
         I18N_BLACKLIST_CATEGORY_CREATURE_EGG
     };
 
