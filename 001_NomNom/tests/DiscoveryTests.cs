@@ -68,7 +68,12 @@ public class DiscoveryTests
         vm.TravelWithFleet = true;
 
         Assert.False(vm.IsDestinationPortalCodeLengthReached);
-        foreach (var glyph in "002A0C159FF9")
+        var raised = new List<string?>();
+        vm.PropertyChanged += (_, e) => raised.Add(e.PropertyName);
+        vm.AddGlyphToDestinationCommand.Execute("0");
+        // The first glyph shows before the code is complete.
+        Assert.Contains(nameof(vm.DestinationPortalGlyph00), raised);
+        foreach (var glyph in "02A0C159FF9")
             vm.AddGlyphToDestinationCommand.Execute(glyph.ToString());
         Assert.True(vm.IsDestinationPortalCodeLengthReached);
         vm.TravelToSystemCommand.Execute("Custom");

@@ -121,6 +121,8 @@ public class SaveSectionTests
         Assert.Equal(["A", "C"], editor.FrigateCollection.Select(f => f.Name));
         Assert.True(c.IsOnExpeditionDamaged);
         Assert.False(c.IsOnExpeditionDestroyed);
+        // A, on no expedition, is neither damaged nor destroyed on one.
+        Assert.False(editor.FrigateCollection[0].IsOnExpeditionDamaged || editor.FrigateCollection[0].IsOnExpeditionDestroyed);
         Assert.EndsWith("FleetFrigates[1]", c.CollectionData!.JsonPath);
     }
 

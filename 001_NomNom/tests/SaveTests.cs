@@ -199,6 +199,13 @@ public class SaveTests
         ship.RebuildTree("""{ "Name": "C", "Seed": 5 }""");
         Assert.Equal(["Name", "Seed"], ship.Children.Select(n => n.Name));
         Assert.Equal(5, (int)container.Data.GetJsonObject().SelectToken("BaseContext.PlayerStateData.Ships[0].Seed")!);
+
+        // Kinship follows the tree, not the path text: "Ship" is no parent of the items of "Ships".
+        var tree = TreeNode.CreateTree(JObject.Parse("""{ "Ship": 1, "Ships": [2] }"""), "x");
+        var (single, item) = (tree.Children[0], tree.Children[1].Children[0]);
+        Assert.Equal(("Ship", "Ships[0]"), (single.Path, item.Path));
+        Assert.False(item.IsChildOf(single) || single.IsParentOf(item));
+        Assert.True(item.IsChildOf(tree.Children[1]) && tree.Children[1].IsParentOf(item));
     }
 
     [Fact]

@@ -129,6 +129,8 @@ public class SectionTests
         Assert.Equal(50, multitools[1]!["Store"]!["BaseStatValues"]![0]!["Value"]!.Value<double>());
         Assert.Equal(20, multitools[2]!["Store"]!["BaseStatValues"]![0]!["Value"]!.Value<double>());
         Assert.StartsWith("[1] ", gamma.DisplayName);
+        // The deleted wrapper stands for the default multitool at the end, type included.
+        Assert.Equal(new WeaponWrapper(3).Type, alpha.Type);
     }
 
     [Fact]

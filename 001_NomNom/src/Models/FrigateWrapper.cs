@@ -413,7 +413,7 @@ public class FrigateWrapper : ModelsBase, IRenamable
             {
                 return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetExpeditions[{GetExpeditionIndex()}].DamagedFrigateIndices")?.Any(i => i.Value<int>() == _index) ?? false;
             }
-            return true;
+            return false;
         }
     }
 
@@ -425,7 +425,7 @@ public class FrigateWrapper : ModelsBase, IRenamable
             {
                 return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetExpeditions[{GetExpeditionIndex()}].DestroyedFrigateIndices")?.Any(i => i.Value<int>() == _index) ?? false;
             }
-            return true;
+            return false;
         }
     }
 
@@ -832,11 +832,15 @@ public class FrigateWrapper : ModelsBase, IRenamable
                 DisplayName = $"{StaticI18N.GetTranslation(t.Name)} ({StaticI18N.GetTranslation(stat.Name).Replace("%AMOUNT%", amount)})",
                 Id = t.Id
             };
-            // Entries are only appended past the current count, and the mappers of the same pool
-            // are kept as they are.
+            // Entries are appended past the current count. A mapper of the same pool is replaced
+            // by position only when its text changed, as after a language switch.
             if (i >= Traits.Count)
             {
                 Traits.Add(traitMapper);
+            }
+            else if (Traits[i].DisplayName != traitMapper.DisplayName)
+            {
+                Traits[i] = traitMapper;
             }
         }
 

@@ -299,9 +299,9 @@ namespace NomNom.Models
                 return false;
             }
 
-            // Decided by path text: true against any root, and true when this path contains the
-            // other path, which includes the node itself.
-            return node.IsRoot || (!IsRoot && Path.Contains(node.Path));
+            // True against any root, for the node itself, and when the other node is among this
+            // node's ancestors.
+            return node.IsRoot || (!IsRoot && (this == node || Parent.IsChildOf(node)));
         }
 
         public bool IsParentOf(TreeNode node)
@@ -311,7 +311,7 @@ namespace NomNom.Models
                 return false;
             }
 
-            return IsRoot || (!node.IsRoot && node.Path.Contains(Path));
+            return IsRoot || (!node.IsRoot && node.IsChildOf(this));
         }
     }
 }

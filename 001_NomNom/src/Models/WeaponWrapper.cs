@@ -591,6 +591,9 @@ public class WeaponWrapper : InventoryModelsBase, IRenamable
             .Add(JsonConvert.DeserializeObject<JObject>(Resources.DefaultMultitool)!);
 
         _index = JObject.SelectTokens($"{Global.SaveContainerContext}.PlayerStateData.Multitools[*]").Count() - 1;
+        // The type and the collection item of the removed multitool no longer apply.
+        _type = null;
+        if (CollectionData is not null) CollectionData = Global.WeaponCollection.GetOrAdd(JObject, _index);
 
         var activeIndex = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.ActiveMultioolIndex")?.Value<int>();
         if (activeIndex > removedIndex)

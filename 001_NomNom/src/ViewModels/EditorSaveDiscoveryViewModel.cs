@@ -1427,6 +1427,12 @@ namespace NomNom.ViewModels
                 RaisePropertyChanged(nameof(IsPortalCodeDestinationValid));
                 RaisePropertyChanged(nameof(IsDestinationPortalCodeLengthReached));
 
+                // The glyph row also shows a code that is still being entered.
+                for (int i = 0; i < 12; i++)
+                {
+                    RaisePropertyChanged($"DestinationPortalGlyph{i:00}");
+                }
+
                 if (IsPortalCodeDestinationValid)
                 {
                     // A portal code carries no reality index either, so the current destination

@@ -71,8 +71,14 @@ namespace NomNom.ViewModels
 				RaisePropertyChanged(nameof(SelectedRaceIndex));
 				RaisePropertyChanged(nameof(SelectedTypeIndex));
 				RaisePropertyChanged(nameof(HasCollectionData));
+				RaisePropertyChanged(nameof(IsFrigateSelected));
 			}
 		}
+
+		/// <summary>
+		/// False when the save has no frigates, which the frigate buttons and fields need.
+		/// </summary>
+		public bool IsFrigateSelected => SelectedFrigate is not null;
 
 		public int SelectedFrigateIndex
 		{

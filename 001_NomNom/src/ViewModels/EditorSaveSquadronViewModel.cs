@@ -55,8 +55,14 @@ public class EditorSaveSquadronViewModel : ModelsBase
         {
             SetProperty(ref field, value);
             RaisePropertyChanged(nameof(HasCollectionData));
+            RaisePropertyChanged(nameof(IsPilotSelected));
         }
     }
+
+    /// <summary>
+    /// False when the save has no squadron pilots, which the pilot buttons need.
+    /// </summary>
+    public bool IsPilotSelected => SelectedPilot is not null;
 
     /// <summary>
     /// False outside the Main context, where the wrappers get no collection data.
