@@ -56,7 +56,7 @@ namespace NomNom.ViewModels
         // Data binding private fields
         private libNOM.collect.Place _selectedPlace;
         private int _selectedPlaceIndex;
-        private TeleportEndpoint _selectedTeleportEntpoint;
+        private TeleportEndpoint _selectedTeleportEndpoint;
         private int _destinationRealityIndex;
         private int _destinationVoxelX;
         private int _destinationVoxelY;
@@ -200,14 +200,14 @@ namespace NomNom.ViewModels
         {
             get
             {
-                return _selectedTeleportEntpoint;
+                return _selectedTeleportEndpoint;
             }
             set
             {
                 // The glyphs, the distance, the jump count and the rename flag all derive from the
                 // selected endpoint. They are raised with it because none of them store their own
                 // state.
-                SetProperty(ref _selectedTeleportEntpoint, value);
+                SetProperty(ref _selectedTeleportEndpoint, value);
                 RaisePropertyChanged(nameof(SelectedPortalGlyph00));
                 RaisePropertyChanged(nameof(SelectedPortalGlyph01));
                 RaisePropertyChanged(nameof(SelectedPortalGlyph02));
