@@ -1113,7 +1113,7 @@ namespace NomNom.ViewModels
                         voxelZ: DestinationVoxelZ,
                         solarSystemIndex: DestinationSolarSystemIndex);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -1136,7 +1136,7 @@ namespace NomNom.ViewModels
                 {
                     // Backing fields are written directly instead of through the sibling setters.
                     // Going through those setters would re-run their parsing and cascade into
-                    // further recomputation. One RaiseDesitionationPropertyChanged call then
+                    // further recomputation. One RaiseDestinationPropertyChanged call then
                     // notifies every field at once.
                     _destinationUniverseAddress = ConvertAddress.VoxelToUniverseAddress(
                         realityIndex: DestinationRealityIndex,
@@ -1163,7 +1163,7 @@ namespace NomNom.ViewModels
                         voxelZ: DestinationVoxelZ,
                         solarSystemIndex: DestinationSolarSystemIndex);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -1209,7 +1209,7 @@ namespace NomNom.ViewModels
                         voxelZ: DestinationVoxelZ,
                         solarSystemIndex: DestinationSolarSystemIndex);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -1255,7 +1255,7 @@ namespace NomNom.ViewModels
                         voxelZ: value,
                         solarSystemIndex: DestinationSolarSystemIndex);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -1301,7 +1301,7 @@ namespace NomNom.ViewModels
                         voxelZ: DestinationVoxelZ,
                         solarSystemIndex: value);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -1354,7 +1354,7 @@ namespace NomNom.ViewModels
                         voxelZ: DestinationVoxelZ,
                         solarSystemIndex: DestinationSolarSystemIndex);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -1404,7 +1404,7 @@ namespace NomNom.ViewModels
                         voxelZ: DestinationVoxelZ,
                         solarSystemIndex: DestinationSolarSystemIndex);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -1462,7 +1462,7 @@ namespace NomNom.ViewModels
                         voxelZ: DestinationVoxelZ,
                         solarSystemIndex: DestinationSolarSystemIndex);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -1511,7 +1511,7 @@ namespace NomNom.ViewModels
                         voxelZ: DestinationVoxelZ,
                         solarSystemIndex: DestinationSolarSystemIndex);
 
-                    RaiseDesitionationPropertyChanged();
+                    RaiseDestinationPropertyChanged();
                 }
             }
         }
@@ -2768,7 +2768,7 @@ namespace NomNom.ViewModels
         /// Needed because the destination setters write sibling backing fields directly. This
         /// raises every derived destination property once per change.
         /// </summary>
-        private void RaiseDesitionationPropertyChanged()
+        private void RaiseDestinationPropertyChanged()
         {
             RaisePropertyChanged(nameof(DestinationRealityIndex));
             RaisePropertyChanged(nameof(DestinationVoxelX));
