@@ -2366,7 +2366,7 @@ namespace NomNom.ViewModels
             /**
              * Get the index of the deleted teleport endpoint.
              */
-            SelectedTeleportEndpoint.Invalidate(out int depletedIndex);
+            SelectedTeleportEndpoint.Invalidate(out int removedIndex);
             // Invalidate runs first, while the entry is still selected and still reports its
             // index.
             TeleportEndpoints.Remove(SelectedTeleportEndpoint);
@@ -2380,7 +2380,7 @@ namespace NomNom.ViewModels
                 // Only entries from the same array are renumbered, because endpoint and base
                 // building indexes are counted separately. Example: deleting index 2 moves 3 to 2
                 // and 4 to 3.
-                endpoint.RebuildIndex(depletedIndex);
+                endpoint.RebuildIndex(removedIndex);
             }
 
             // The places stand for the teleport endpoints by index, so they are taken anew.
