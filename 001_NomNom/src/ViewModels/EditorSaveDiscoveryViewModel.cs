@@ -2338,7 +2338,6 @@ namespace NomNom.ViewModels
 
         private void OpenDiscord()
         {
-            var type = SelectedPlace.Type;
             Global.OpenInWebBrowser($"UriDiscordSharingPlace{SelectedPlace.Type}");
         }
 
