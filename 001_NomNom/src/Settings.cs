@@ -371,9 +371,7 @@ public static class Settings
 
 			try
 			{
-				var platform = value.DehumanizeTo<PlatformEnum>();
-
-				return platform;
+				return value.DehumanizeTo<PlatformEnum>();
 			}
 			catch (NoMatchFoundException)
 			{
