@@ -2437,7 +2437,7 @@ namespace NomNom.ViewModels
                 // always overwrites it.
                 if (LastKnownPlayerState != LastKnownPlayerStateEnum.AboardFleet)
                 {
-                    PlayerState = 1;
+                    PlayerState = (int)LastKnownPlayerStateEnum.InShip;
                 }
             }
             else
@@ -2445,7 +2445,7 @@ namespace NomNom.ViewModels
                 /**
                  * Change the player's ship's state.
                  */
-                PlayerState = 1;
+                PlayerState = (int)LastKnownPlayerStateEnum.InShip;
             }
         }
 
