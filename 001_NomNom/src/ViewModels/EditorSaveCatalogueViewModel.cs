@@ -20,7 +20,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
     /// Matched against item Id by exact, case-sensitive equality, so entries must match the Id
     /// form, leading caret included.
     /// </summary>
-    private static readonly string[] ITEMS_ATERNATIVES =
+    private static readonly string[] ITEMS_ALTERNATIVES =
     [
         "^FRE_CORR_A_STR", "^FRE_CORR_A_L", "^FRE_CORR_A_T",
         "^FRE_CORR_GLA_ST", "^FRE_CORR_GLA_L", "^FRE_CORR_GLA_T",
@@ -73,7 +73,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
     /// <summary>
     /// Exact-Id companion to the "_DMG" substring test in the technology filter.
     /// </summary>
-    private static readonly string[] ITEMS_OBSOLOTE_DAMAGE =
+    private static readonly string[] ITEMS_OBSOLETE_DAMAGE =
     [
         "^OBSOLETE"
     ];
@@ -99,7 +99,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
     private bool _hideSeasonTechnology;
 
     private readonly List<ItemWrapper> _products = [];
-    private readonly List<ItemWrapper> _technoloy = [];
+    private readonly List<ItemWrapper> _technology = [];
     private readonly List<ItemWrapper> _glyphs = [];
 
     /// <summary>
@@ -177,7 +177,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
             if (wrp.IsPortalGlyph) _glyphs.Add(wrp);
             else if (wrp.IsLearnable)
             {
-                if (wrp.IsTechnology) _technoloy.Add(wrp);
+                if (wrp.IsTechnology) _technology.Add(wrp);
                 else if (wrp.IsProduct) _products.Add(wrp);
             }
         }
@@ -185,7 +185,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
         // Default views are shared per source list, so every binding to these lists sees the same
         // filter and sort.
         ProductsViewSource = CollectionViewSource.GetDefaultView(_products);
-        TechnologyViewSource = CollectionViewSource.GetDefaultView(_technoloy);
+        TechnologyViewSource = CollectionViewSource.GetDefaultView(_technology);
         GlyphsViewSource = CollectionViewSource.GetDefaultView(_glyphs);
 
         // Filter and sorts are attached before Refresh so the first display is already filtered
@@ -249,7 +249,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
     {
         // Returning false hides anything in the view that is not an ItemWrapper.
         if (sender is not ItemWrapper item) return false;
-        if (HideAlternativeBuilindg && ITEMS_ATERNATIVES.Contains(item.Id)) return false;
+        if (HideAlternativeBuilindg && ITEMS_ALTERNATIVES.Contains(item.Id)) return false;
         if (HideSeasonProducts && ITEMS_SEASON.Contains(item.Id)) return false;
         // An empty filter text matches every name, because Contains with an empty string is true.
         return item.Name.Contains(_filterProducts, StringComparison.CurrentCultureIgnoreCase);
@@ -260,7 +260,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
         if (sender is not ItemWrapper item) return false;
         if (HideSeasonTechnology && ITEMS_SEASON.Contains(item.Id)) return false;
         // Any Id containing "_DMG" anywhere is hidden, not just ones ending with it.
-        if (HideDamage && (item.Id.Contains("_DMG") || ITEMS_OBSOLOTE_DAMAGE.Contains(item.Id))) return false;
+        if (HideDamage && (item.Id.Contains("_DMG") || ITEMS_OBSOLETE_DAMAGE.Contains(item.Id))) return false;
         return item.Name.Contains(_filterTechnology, StringComparison.CurrentCultureIgnoreCase);
     }
 }
