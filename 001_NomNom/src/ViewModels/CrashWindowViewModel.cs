@@ -23,7 +23,7 @@ public class CrashWindowViewModel : BindableBase, IInternationalization
     private DelegateCommand<Window> _commandCloseWindow;
     private DelegateCommand<CancelEventArgs> _eventClosing;
     private DelegateCommand _commandOpenExplorer;
-    private DelegateCommand<string> _commanOpenWeb;
+    private DelegateCommand<string> _commandOpenWeb;
 
     public string ExceptionMessage { get; }
 
@@ -68,7 +68,7 @@ public class CrashWindowViewModel : BindableBase, IInternationalization
         Global.OpenInFileExplorer(_path);
     }
 
-    public DelegateCommand<string> CommandOpenWeb => _commanOpenWeb ?? (_commanOpenWeb = new DelegateCommand<string>(OpenInWebBrowser));
+    public DelegateCommand<string> CommandOpenWeb => _commandOpenWeb ?? (_commandOpenWeb = new DelegateCommand<string>(OpenInWebBrowser));
     private void OpenInWebBrowser(string resource)
     {
         if (resource == "UriCrashEmail")
@@ -189,7 +189,7 @@ public class CrashWindowViewModel : BindableBase, IInternationalization
         var version = System.Web.HttpUtility.HtmlEncode(Version);
         var os = System.Web.HttpUtility.HtmlEncode(RuntimeInformation.OSDescription);
         var framework = System.Web.HttpUtility.HtmlEncode(RuntimeInformation.FrameworkDescription);
-        var shell = System.Web.HttpUtility.HtmlEncode(Settings.PathSave);
+        var savePath = System.Web.HttpUtility.HtmlEncode(Settings.PathSave);
         var platform = System.Web.HttpUtility.HtmlEncode(Global.Platform?.PlatformEnum.Humanize() ?? string.Empty);
 
         var comment = GetUserMessage();
@@ -203,7 +203,7 @@ public class CrashWindowViewModel : BindableBase, IInternationalization
             version,
             os,
             framework,
-            shell,
+            savePath,
             platform,
             comment,
             exceptions
