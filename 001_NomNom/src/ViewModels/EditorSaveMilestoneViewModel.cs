@@ -2675,12 +2675,12 @@ namespace NomNom.ViewModels
             // = 1 the threshold 10 is met, so 50 - 30 = 20 is returned.
             for (int i = 1; i < reversed.Length; i++)
             {
-                var stat = reversed[i].Value[hardMode ? "HardMode" : "NormalMode"];
+                var threshold = reversed[i].Value[hardMode ? "HardMode" : "NormalMode"];
 
-                if (value >= stat)
+                if (value >= threshold)
                 {
-                    double backed = reversed[i - 1].Value[hardMode ? "HardMode" : "NormalMode"];
-                    var output = backed - value;
+                    double nextThreshold = reversed[i - 1].Value[hardMode ? "HardMode" : "NormalMode"];
+                    var output = nextThreshold - value;
 
                     // The gap was computed in saved, scaled units, so it is divided back by the
                     // survival factor and rounded. This puts it in the same units that
@@ -2711,18 +2711,18 @@ namespace NomNom.ViewModels
             var leveledStat = Global.GetDatabase().LeveledStats[id];
 
             // Uses the same JSONPath as GetValue. The stat entry must already exist in the save,
-            // because ps is indexed without a null check.
-            var ps = JObject.SelectToken(Global.SaveContainerContext +
+            // because jToken is indexed without a null check.
+            var jToken = JObject.SelectToken(Global.SaveContainerContext +
                                          ".PlayerStateData.Stats[?(@.GroupId=='^GLOBAL_STATS')].Stats[?(@.Id=='" +
                                          leveledStat.Id + "')].Value");
 
             // Float stats keep the double as given. Every other stat is cast to long, which drops
             // any fraction.
             if (leveledStat.IsFloat)
-                ps["FloatValue"] = value;
+                jToken["FloatValue"] = value;
 
             else
-                ps["IntValue"] = (long)value;
+                jToken["IntValue"] = (long)value;
         }
 
         /// <summary>
