@@ -338,9 +338,9 @@ namespace NomNom.ViewModels
 
         private void OpenCollection()
         {
-            var p0 = "type=Base";
-            var p1 = $"index={SelectedBase.Index}";
-            _dialogService.ShowDialog("CollectionDialog", new DialogParameters($"{p0}&{p1}"), null);
+            var typeParameter = "type=Base";
+            var indexParameter = $"index={SelectedBase.Index}";
+            _dialogService.ShowDialog("CollectionDialog", new DialogParameters($"{typeParameter}&{indexParameter}"), null);
 
             // Rebuild the collections
             var index = SelectedBaseIndex;
@@ -356,8 +356,8 @@ namespace NomNom.ViewModels
 
         private void OpenJson()
         {
-            var p0 = $"type=Save&path=" + SelectedBase.CollectionData.JsonPath;
-            _dialogService.ShowDialog("JsonDialog", new DialogParameters(p0), null);
+            var query = $"type=Save&path=" + SelectedBase.CollectionData.JsonPath;
+            _dialogService.ShowDialog("JsonDialog", new DialogParameters(query), null);
         }
 
         private bool CanOpenJson() => Settings.ModeAdvanced;
@@ -375,8 +375,8 @@ namespace NomNom.ViewModels
                 var token = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.PersistentPlayerBases");
                 if (token == null) continue;
 
-                var obj = token.Value<JArray>();
-                obj?.Remove(item);
+                var bases = token.Value<JArray>();
+                bases?.Remove(item);
             }
 
             // The listed bases may have moved down in the array, so their wrappers are made again.
@@ -403,17 +403,17 @@ namespace NomNom.ViewModels
 
         public override void SetInternationalizationProperties()
         {
-            var iType = Enum.GetNames<PersistentBaseTypesEnum>().Index();
+            var types = Enum.GetNames<PersistentBaseTypesEnum>().Index();
             if (Types.Any())
             {
-                foreach (var (Index, Name) in iType)
+                foreach (var (Index, Name) in types)
                 {
                     Types[Index] = StaticI18N.GetTranslation(Name);
                 }
             }
             else
             {
-                foreach (var (_, Name) in iType)
+                foreach (var (_, Name) in types)
                 {
                     Types.Add(StaticI18N.GetTranslation(Name));
                 }
