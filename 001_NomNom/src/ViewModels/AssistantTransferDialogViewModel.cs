@@ -59,11 +59,11 @@ public class AssistantTransferDialogViewModel : DialogBase
         _commandSendRequest ?? (_commandSendRequest = new DelegateCommand(SendRequest, CanSendRequest));
     void SendRequest()
     {
-        var request = Global.PostAssistantInventory(
+        var response = Global.PostAssistantInventory(
             JsonConvert.SerializeObject(Inventories.Where(i => i.IsSelected),
                 Formatting.None)
         );
-        if (string.IsNullOrEmpty(request))
+        if (string.IsNullOrEmpty(response))
         {
             var caption = StaticI18N.GetTranslation(I18N_REQUEST_ERROR_CAPTION);
             MessageBox.Show(StaticI18N.GetTranslation(I18N_REQUEST_ERROR_MESSAGE), caption, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -72,7 +72,7 @@ public class AssistantTransferDialogViewModel : DialogBase
 
         RestartTimer();
 
-        ReturnedCode = request.Trim('"');
+        ReturnedCode = response.Trim('"');
         _state = 1;
         RaisePropertyChanged(nameof(IsStateSelection));
         RaisePropertyChanged(nameof(IsStateReturn));
