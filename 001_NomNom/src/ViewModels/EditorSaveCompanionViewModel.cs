@@ -203,8 +203,8 @@ public class EditorSaveCompanionViewModel : ModelsBase
 
     private void OpenCollection()
     {
-        var str = $"type=Companion&index={SelectedCompanion.Index}";
-        DialogParameters parameters = new DialogParameters(str);
+        var query = $"type=Companion&index={SelectedCompanion.Index}";
+        DialogParameters parameters = new DialogParameters(query);
         // The modal dialog returns before the rebuild. BuildCollection re-reads Pets and selects
         // the first entry, so the earlier index is restored afterwards.
         _dialogService.ShowDialog("CollectionDialog", parameters, null);
@@ -224,8 +224,8 @@ public class EditorSaveCompanionViewModel : ModelsBase
 
     private void OpenJson()
     {
-        var str = $"type=Save&path={SelectedCompanion.CollectionData.JsonPath}";
-        DialogParameters parameters = new DialogParameters(str);
+        var query = $"type=Save&path={SelectedCompanion.CollectionData.JsonPath}";
+        DialogParameters parameters = new DialogParameters(query);
         _dialogService.ShowDialog("JsonDialog", parameters, null);
     }
 
