@@ -73,11 +73,11 @@ namespace NomNom.ViewModels
 
         public override void SetInternationalizationProperties()
         {
-            var result = JObjectSeason ?? JObjectSeasonal;
-            var tokenValue = result?.SelectToken("SeasonName")?.Value<string>();
+            var season = JObjectSeason ?? JObjectSeasonal;
+            var storedName = season?.SelectToken("SeasonName")?.Value<string>();
             // The first character of the stored name is dropped before the rest is used as the
             // translation key.
-            var propertyValue = tokenValue?[1..];
+            var propertyValue = storedName?[1..];
 
             var key = propertyValue ?? string.Empty;
             SeasonName = StaticI18N.GetTranslation(key);
