@@ -108,7 +108,7 @@ public class AssistantTransferDialogViewModel : DialogBase
         var inventoryDefinitions = new List<(string label, AssistantInventoryTypeEnum type, AssistantSubInventoryTypeEnum subType, string path)>()
         {
             // Exosuit
-            (i18n.Exosuit, AssistantInventoryTypeEnum.Exosuit, (AssistantSubInventoryTypeEnum)(Global.SaveContainer.IsVersion400Waypoint ? 2 : 1), $"{Global.SaveContainerContext}.PlayerStateData.Inventory"),
+            (i18n.Exosuit, AssistantInventoryTypeEnum.Exosuit, Global.SaveContainer.IsVersion400Waypoint ? AssistantSubInventoryTypeEnum.Cargo : AssistantSubInventoryTypeEnum.General, $"{Global.SaveContainerContext}.PlayerStateData.Inventory"),
             (i18n.Tech, AssistantInventoryTypeEnum.Exosuit, AssistantSubInventoryTypeEnum.Tech, $"{Global.SaveContainerContext}.PlayerStateData.Inventory_TechOnly"),
         };
 
@@ -124,7 +124,7 @@ public class AssistantTransferDialogViewModel : DialogBase
             else name = $"\"{name}\"";
 
             inventoryDefinitions.Add(
-                ($"{i18n.Ship} {name}: {i18n.Exosuit}", AssistantInventoryTypeEnum.Starship, (AssistantSubInventoryTypeEnum)(Global.SaveContainer.IsVersion400Waypoint ? 2 : 1), $"{ship.Path}.Inventory"));
+                ($"{i18n.Ship} {name}: {i18n.Exosuit}", AssistantInventoryTypeEnum.Starship, Global.SaveContainer.IsVersion400Waypoint ? AssistantSubInventoryTypeEnum.Cargo : AssistantSubInventoryTypeEnum.General, $"{ship.Path}.Inventory"));
 
             inventoryDefinitions.Add(
                 ($"{i18n.Ship} {name}: {i18n.Tech}", AssistantInventoryTypeEnum.Starship, AssistantSubInventoryTypeEnum.Tech, $"{ship.Path}.Inventory_TechOnly"));
@@ -166,7 +166,7 @@ public class AssistantTransferDialogViewModel : DialogBase
                 (
                     string.IsNullOrEmpty(name) ? type.Humanize() : name,
                     assistantType,
-                    (AssistantSubInventoryTypeEnum)(Global.SaveContainer.IsVersion400Waypoint ? 2 : 1),
+                    Global.SaveContainer.IsVersion400Waypoint ? AssistantSubInventoryTypeEnum.Cargo : AssistantSubInventoryTypeEnum.General,
                     $"{vehicle.Path}.Inventory"
                 )
             );
@@ -186,7 +186,7 @@ public class AssistantTransferDialogViewModel : DialogBase
 
         // Freighter
         inventoryDefinitions.Add(
-            (i18n.Exosuit, AssistantInventoryTypeEnum.Freighter, (AssistantSubInventoryTypeEnum)(Global.SaveContainer.IsVersion400Waypoint ? 2 : 1), $"{Global.SaveContainerContext}.PlayerStateData.FreighterInventory"));
+            (i18n.Exosuit, AssistantInventoryTypeEnum.Freighter, Global.SaveContainer.IsVersion400Waypoint ? AssistantSubInventoryTypeEnum.Cargo : AssistantSubInventoryTypeEnum.General, $"{Global.SaveContainerContext}.PlayerStateData.FreighterInventory"));
         inventoryDefinitions.Add(
             (i18n.Tech, AssistantInventoryTypeEnum.Freighter, AssistantSubInventoryTypeEnum.Tech, $"{Global.SaveContainerContext}.PlayerStateData.FreighterInventory_TechOnly"));
 
