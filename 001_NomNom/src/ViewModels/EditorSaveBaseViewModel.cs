@@ -250,7 +250,7 @@ namespace NomNom.ViewModels
             FillInventories();
 
             foreach (var format in libNOM.collect.BaseCollection.SUPPORTED_FORMATS) ExportTypes.Add(format.ToString());
-            SelectedExportType = ExportTypes.Last().ToString();
+            SelectedExportType = ExportTypes.Last();
 
             Global.EventAgregator
                 .GetEvent<SettingsChangedEvent>()
