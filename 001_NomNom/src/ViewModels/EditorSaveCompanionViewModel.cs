@@ -109,7 +109,7 @@ public class EditorSaveCompanionViewModel : ModelsBase
         BuildCollection();
         foreach (var fmt in libNOM.collect.CompanionCollection.SUPPORTED_FORMATS) ExportTypes.Add(fmt.ToString());
         // The last supported format is the default. Last() throws if SUPPORTED_FORMATS is empty.
-        SelectedExportType = ExportTypes.Last().ToString();
+        SelectedExportType = ExportTypes.Last();
 
         // Delivered on the UI thread so RaiseCanExecuteChanged can update bound controls.
         Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
@@ -284,11 +284,11 @@ public class EditorSaveCompanionViewModel : ModelsBase
         if (Types.Any())
         {
             // The type translation key is the CreatureTypeEnum name itself.
-            foreach (var (i, t) in types) Types[i] = StaticI18N.GetTranslation($"{t}");
+            foreach (var (i, t) in types) Types[i] = StaticI18N.GetTranslation(t);
         }
         else
         {
-            foreach (var (i, t) in types) Types.Add(StaticI18N.GetTranslation($"{t}"));
+            foreach (var (i, t) in types) Types.Add(StaticI18N.GetTranslation(t));
         }
 
     }
