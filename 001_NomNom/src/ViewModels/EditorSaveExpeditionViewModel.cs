@@ -77,9 +77,7 @@ namespace NomNom.ViewModels
             var storedName = season?.SelectToken("SeasonName")?.Value<string>();
             // The first character of the stored name is dropped before the rest is used as the
             // translation key.
-            var propertyValue = storedName?[1..];
-
-            var key = propertyValue ?? string.Empty;
+            var key = storedName?[1..] ?? string.Empty;
             SeasonName = StaticI18N.GetTranslation(key);
         }
     }
