@@ -123,8 +123,7 @@ public class EditorSaveCompanionViewModel : ModelsBase
         // becomes null.
         foreach (var (idx, _) in JObject.SelectTokens($"{Global.SaveContainerContext}.PlayerStateData.Pets[*]").Index())
         {
-            var wrp = new CompanionWrapper(idx);
-            CompanionCollection.Add(wrp);
+            CompanionCollection.Add(new CompanionWrapper(idx));
         }
         SelectedCompanion = CompanionCollection.FirstOrDefault();
     }
