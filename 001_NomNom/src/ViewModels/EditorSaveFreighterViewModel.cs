@@ -238,8 +238,8 @@ namespace NomNom.ViewModels
 
         private void OpenCollection()
         {
-            var p = $"type={nameof(CollectionTypeEnum.Freighter)}&index={-1}";
-            _dialogService.ShowDialog(nameof(CollectionDialog), new DialogParameters(p));
+            var parameters = $"type={nameof(CollectionTypeEnum.Freighter)}&index={-1}";
+            _dialogService.ShowDialog(nameof(CollectionDialog), new DialogParameters(parameters));
 
             // An import replaces the freighter's data, so the wrapper is built anew and every
             // property is read again.
@@ -249,8 +249,8 @@ namespace NomNom.ViewModels
 
         private void OpenCustomizer()
         {
-            var x = "type=Freighter&seed=" + Freighter.ModelSeed;
-            _dialogService.ShowDialog(nameof(CustomizerDialog), new DialogParameters(x));
+            var parameters = "type=Freighter&seed=" + Freighter.ModelSeed;
+            _dialogService.ShowDialog(nameof(CustomizerDialog), new DialogParameters(parameters));
         }
 
         private void OpenDiscord()
@@ -262,8 +262,8 @@ namespace NomNom.ViewModels
 
         private void OpenJson()
         {
-            var x = "type=Save&path=" + Freighter.CollectionData.JsonPath;
-            _dialogService.ShowDialog(nameof(JsonDialog), new DialogParameters(x));
+            var parameters = "type=Save&path=" + Freighter.CollectionData.JsonPath;
+            _dialogService.ShowDialog(nameof(JsonDialog), new DialogParameters(parameters));
         }
 
         private bool CanOpenJson() => Settings.ModeAdvanced;
