@@ -539,10 +539,10 @@ namespace NomNom.ViewModels
 				}
 			}
 
-			IEnumerable<(int, string)> expeditionTypes = Enum.GetNames<FrigateClassEnum>().Index();
+			IEnumerable<(int, string)> frigateTypes = Enum.GetNames<FrigateClassEnum>().Index();
 			if (Types.Any())
 			{
-				foreach ((int index, string enumName) in expeditionTypes)
+				foreach ((int index, string enumName) in frigateTypes)
 				{
 					// Several types use keys outside the FLEET_UI_TYPE_ pattern and are mapped
 					// explicitly.
@@ -559,7 +559,7 @@ namespace NomNom.ViewModels
 			}
 			else
 			{
-				foreach ((int _, string enumName) in expeditionTypes)
+				foreach ((int _, string enumName) in frigateTypes)
 				{
 					Types.Add(StaticI18N.GetTranslation(enumName switch
 					{
