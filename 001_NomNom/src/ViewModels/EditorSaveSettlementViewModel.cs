@@ -125,7 +125,7 @@ public class EditorSaveSettlementViewModel : ModelsBase
         SettlementCollection.Clear();
 
         foreach (
-            (int i, JToken j) in JObject.SelectTokens(
+            (int i, JToken settlement) in JObject.SelectTokens(
                 $"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[*]"
             ).Index()
         )
@@ -134,8 +134,8 @@ public class EditorSaveSettlementViewModel : ModelsBase
             // also counts as all zero, so that slot is skipped too. Because i counts every slot,
             // skipped ones still leave gaps in the indexes.
             if (
-                !j.SelectTokens("Stats[*]").All(
-                    i => i.Value<int>() == 0
+                !settlement.SelectTokens("Stats[*]").All(
+                    stat => stat.Value<int>() == 0
                 )
             )
             {
