@@ -152,9 +152,9 @@ namespace NomNom.ViewModels
             {
                 // Non-alien ships always show the legacy color. Alien ships show it only when
                 // ModeRestriction is above None.
-                var flag1 = SelectedStarship?.IsAlien != true;
-                var flag2 = SelectedStarship?.IsAlien == true && Settings.ModeRestriction.CompareTo(RestrictionModeEnum.None) > 0;
-                return flag1 || flag2;
+                var isNotAlien = SelectedStarship?.IsAlien != true;
+                var isRestrictedAlien = SelectedStarship?.IsAlien == true && Settings.ModeRestriction.CompareTo(RestrictionModeEnum.None) > 0;
+                return isNotAlien || isRestrictedAlien;
             }
         }
         public int SelectedTypeIndex
