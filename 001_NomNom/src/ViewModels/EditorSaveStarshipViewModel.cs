@@ -299,8 +299,8 @@ namespace NomNom.ViewModels
                 // this also covers the null case.
                 if (SelectedStarship?.Type - 1 >= 0)
                 {
-                    Dictionary<string, Dictionary<string, BaseStat>> _BaseStats = Global.GetDatabase()!.Globals.Ships[SelectedStarship.Type.DenumerateTo<ShipClassEnum>().ToString()].BaseStats;
-                    return _BaseStats[SelectedStarship.Class.DenumerateTo<InventoryClassEnum>().ToString()][id];
+                    Dictionary<string, Dictionary<string, BaseStat>> baseStats = Global.GetDatabase()!.Globals.Ships[SelectedStarship.Type.DenumerateTo<ShipClassEnum>().ToString()].BaseStats;
+                    return baseStats[SelectedStarship.Class.DenumerateTo<InventoryClassEnum>().ToString()][id];
                 }
             }
             catch (KeyNotFoundException) { }
