@@ -409,8 +409,8 @@ namespace NomNom.ViewModels
         }
         private void OpenJson()
         {
-            string jsonPath = "type=Save&path=" + SelectedStarship!.CollectionData.JsonPath;
-            this._dialogService!.ShowDialog("JsonDialog", new DialogParameters(jsonPath), null!);
+            string parameters = "type=Save&path=" + SelectedStarship!.CollectionData.JsonPath;
+            this._dialogService!.ShowDialog("JsonDialog", new DialogParameters(parameters), null!);
         }
         private bool CanOpenJson()
         {

@@ -173,8 +173,8 @@ namespace NomNom.ViewModels
         }
         private void OpenJson()
         {
-            string jsonPath = "type=Save&path=" + SelectedOutfit!.Data.JsonPath;
-            this._dialogService!.ShowDialog("JsonDialog", new DialogParameters(jsonPath), null!);
+            string parameters = "type=Save&path=" + SelectedOutfit!.Data.JsonPath;
+            this._dialogService!.ShowDialog("JsonDialog", new DialogParameters(parameters), null!);
         }
         private bool CanOpenJson()
         {
