@@ -97,13 +97,13 @@ public class EditorSaveVehicleViewModel : ModelsBase
     {
         get
         {
-            var lastVal = JObject
+            var enabled = JObject
                 .SelectToken($"{Global.SaveContainerContext}.PlayerStateData.VehicleAIControlEnabled")
                 ?.Value<bool>();
             // A missing key is reported as false, so saves without this entry still show the
             // option as off.
-            if (lastVal == null) return false;
-            return lastVal.Value;
+            if (enabled == null) return false;
+            return enabled.Value;
         }
         set
         {
