@@ -268,7 +268,7 @@ public class EditorSaveVehicleViewModel : ModelsBase
         // the i-th VehicleTypeEnum name across language changes.
         if (Types.Any())
         {
-            foreach (var (id, name) in names) Types[id] = StaticI18N.GetTranslation($"VEHICLE_{name}");
+            foreach (var (index, name) in names) Types[index] = StaticI18N.GetTranslation($"VEHICLE_{name}");
         }
         else
         {
