@@ -443,21 +443,21 @@ public class EditorSaveWeaponViewModel : ModelsBase
 
     public override void SetInternationalizationProperties()
     {
-        var typeEnums = Enum.GetNames<InventoryClassEnum>().Index();
+        var inventoryClasses = Enum.GetNames<InventoryClassEnum>().Index();
         // The first call fills the lists. Later calls, after a language change, overwrite entries
         // in place so bound views keep the same list instances and lengths.
         if (Classes.Any())
         {
-            foreach ((int index, var typeEnum) in typeEnums)
+            foreach ((int index, var className) in inventoryClasses)
             {
-                Classes[index] = StaticI18N.GetTranslation($"CLASS_{typeEnum}");
+                Classes[index] = StaticI18N.GetTranslation($"CLASS_{className}");
             }
         }
         else
         {
-            foreach ((_, var typeEnum) in typeEnums)
+            foreach ((_, var className) in inventoryClasses)
             {
-                Classes.Add(StaticI18N.GetTranslation($"CLASS_{typeEnum}"));
+                Classes.Add(StaticI18N.GetTranslation($"CLASS_{className}"));
             }
         }
         // The last enum name is left out, so Types only covers the names before it.
