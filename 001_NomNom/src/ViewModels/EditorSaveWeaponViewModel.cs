@@ -337,13 +337,13 @@ public class EditorSaveWeaponViewModel : ModelsBase
         }
 
         var caption = StaticI18N.GetTranslation(I18N_DELETE_WEAPON_CONFIRM_CAPTION);
-        var messageBox = MessageBox.Show(
+        var result = MessageBox.Show(
             StaticI18N.GetTranslation(I18N_DELETE_WEAPON_CONFIRM_MESSAGE)
             , caption
             , MessageBoxButton.OKCancel
             , MessageBoxImage.Warning);
 
-        if (messageBox == MessageBoxResult.OK)
+        if (result == MessageBoxResult.OK)
         {
             // The index is captured before the selection moves, because RemoveAt must remove
             // the entry that was selected. IsPrimary is read before Invalidate points the wrapper
