@@ -135,7 +135,7 @@ public class ItemAddWindowViewModel : BindableBase, IInternationalization
     /// These are applied to the category list only. Items in these categories can still come up
     /// through search.
     /// </summary>
-    private readonly string[] _CategoryBlacklist = {
+    private readonly string[] _categoryBlacklist = {
         I18N_BLACKLIST_CATEGORY_BUILDING_PART,
         I18N_BLACKLIST_CATEGORY_CUSTOMISATION_PART,
         I18N_BLACKLIST_CATEGORY_EMOTE,
@@ -231,7 +231,7 @@ public class ItemAddWindowViewModel : BindableBase, IInternationalization
         IEnumerable<string>? items = Global.GetItems(gameVersion: Global.SaveContainer.GameVersion)?.Values
             .Where(i => string.Equals(GetLocalizedItemTypeEnum(i.InventoryType), SelectedType, StringComparison.OrdinalIgnoreCase)
                 && inventoryOwner.Contains(i.InventoryOwner)
-                && !_CategoryBlacklist.Contains(i.CategoryRaw))
+                && !_categoryBlacklist.Contains(i.CategoryRaw))
             .Select(i => i.CategoryRaw)
             .Distinct()
             .OrderBy(i => i);
