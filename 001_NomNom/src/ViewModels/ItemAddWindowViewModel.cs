@@ -228,16 +228,16 @@ public class ItemAddWindowViewModel : BindableBase, IInternationalization
 
         // Types holds translated text, so item types are translated before they are compared. A
         // null item table yields no categories.
-        IEnumerable<string>? items = Global.GetItems(gameVersion: Global.SaveContainer.GameVersion)?.Values
+        IEnumerable<string>? categories = Global.GetItems(gameVersion: Global.SaveContainer.GameVersion)?.Values
             .Where(i => string.Equals(GetLocalizedItemTypeEnum(i.InventoryType), SelectedType, StringComparison.OrdinalIgnoreCase)
                 && inventoryOwner.Contains(i.InventoryOwner)
                 && !_categoryBlacklist.Contains(i.CategoryRaw))
             .Select(i => i.CategoryRaw)
             .Distinct()
             .OrderBy(i => i);
-        foreach (var item in items ?? [])
+        foreach (var category in categories ?? [])
         {
-            Categories.Add(item);
+            Categories.Add(category);
         }
 
         if (Categories.Count == 1)
