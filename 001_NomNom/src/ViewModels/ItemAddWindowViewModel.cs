@@ -271,8 +271,8 @@ public class ItemAddWindowViewModel : BindableBase, IInternationalization
         }
         else
         {
-            // These resets trigger nested rebuilds that clear Items. That happens before line 698,
-            // so the search result added after it is what remains.
+            // These resets trigger nested rebuilds that clear Items. That happens before the
+            // Items.Clear() below, so the search result added after it is what remains.
             SelectedType = null;
             SelectedCategory = null;
 
