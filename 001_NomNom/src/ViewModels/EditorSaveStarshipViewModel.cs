@@ -387,7 +387,7 @@ namespace NomNom.ViewModels
         private void OpenCollection()
         {
             // The index passed is the wrapper's save slot index, not the list position.
-            string parameters = $"type={"Starship"}&index={this.SelectedStarship!.Index}";
+            string parameters = $"type=Starship&index={this.SelectedStarship!.Index}";
             this._dialogService!.ShowDialog("CollectionDialog", new DialogParameters(parameters), null!);
             var starshipIndex = this.SelectedStarshipIndex;
             // The dialog may have changed the save, so the list is rebuilt. The rebuild selects

@@ -163,7 +163,7 @@ namespace NomNom.ViewModels
         }
         private void OpenCollection()
         {
-            string parameters = $"type={"Outfit"}&index={this.SelectedOutfit!.Index}";
+            string parameters = $"type=Outfit&index={this.SelectedOutfit!.Index}";
             this._dialogService!.ShowDialog("CollectionDialog", new DialogParameters(parameters), null!);
             var outfitIndex = this.SelectedOutfitIndex;
             // The dialog may have changed the save, so the list is rebuilt and the previous list
