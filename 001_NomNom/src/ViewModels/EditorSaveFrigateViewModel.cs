@@ -293,20 +293,20 @@ namespace NomNom.ViewModels
 
 		private void AddImage()
 		{
-			string gameSaveFolder;
+			string initialDirectory;
 
 			if (Global.Platform.PlatformEnum == PlatformEnum.Steam)
 			{
-				gameSaveFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "Steam", "userdata");
+				initialDirectory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86), "Steam", "userdata");
 			}
 			else
 			{
-				gameSaveFolder = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+				initialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
 			}
 
 			VistaOpenFileDialog browseDialog = new()
 			{
-				InitialDirectory = gameSaveFolder
+				InitialDirectory = initialDirectory
 			};
 
 			bool? result = browseDialog.ShowDialog();
