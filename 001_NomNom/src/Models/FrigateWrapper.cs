@@ -58,7 +58,7 @@ public class FrigateWrapper : ModelsBase, IRenamable
 
             // Only sums of 5, 4 and 3 map to S, A and B. Any lower sum, including a negative one,
             // maps to C.
-            return (int)sumTraits switch
+            return sumTraits switch
             {
                 5 => (int)InventoryClassEnum.S,
                 4 => (int)InventoryClassEnum.A,
