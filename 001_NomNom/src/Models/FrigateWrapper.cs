@@ -218,26 +218,26 @@ public class FrigateWrapper : ModelsBase, IRenamable
             // depends on the transition from old to new.
             var oldType = Type.DenumerateTo<FrigateClassEnum>();
 
-            var t = value.DenumerateTo<FrigateClassEnum>();
+            var newType = value.DenumerateTo<FrigateClassEnum>();
 
             JObject[Global.SaveContainerContext]!["PlayerStateData"]!["FleetFrigates"]![_index]!["FrigateClass"]!["FrigateClass"] =
-                t.ToString();
+                newType.ToString();
             SetInternationalizationProperties();
 
             // These three classes take their traits from fixed lists or the deep-space-common
             // pool, not the procedural pool.
-            var testArray = new[] { FrigateClassEnum.Normandy, FrigateClassEnum.DeepSpace, FrigateClassEnum.DeepSpaceCommon };
+            var specialClasses = new[] { FrigateClassEnum.Normandy, FrigateClassEnum.DeepSpace, FrigateClassEnum.DeepSpaceCommon };
 
             // Switching into Normandy writes the fixed NormandyTraits IDs into the leading slots
             // in list order. Slots past the list's length keep their old IDs.
-            if (oldType != FrigateClassEnum.Normandy && t == FrigateClassEnum.Normandy)
+            if (oldType != FrigateClassEnum.Normandy && newType == FrigateClassEnum.Normandy)
             {
                 foreach (var (traitIndex, traitId) in Global.GetDatabase().Globals.Frigates.NormandyTraits.Index())
                 {
                     JObject[Global.SaveContainerContext]!["PlayerStateData"]!["FleetFrigates"]![_index]!["TraitIDs"]![traitIndex] = traitId;
                 }
             }
-            else if (oldType != FrigateClassEnum.DeepSpace && t == FrigateClassEnum.DeepSpace)
+            else if (oldType != FrigateClassEnum.DeepSpace && newType == FrigateClassEnum.DeepSpace)
             {
                 // Switching into DeepSpace works the same way with the fixed DeepSpaceTraits list.
                 foreach (var (traitIndex, traitId) in Global.GetDatabase().Globals.Frigates.DeepSpaceTraits.Index())
@@ -245,7 +245,7 @@ public class FrigateWrapper : ModelsBase, IRenamable
                     JObject[Global.SaveContainerContext]!["PlayerStateData"]!["FleetFrigates"]![_index]!["TraitIDs"]![traitIndex] = traitId;
                 }
             }
-            else if (oldType != FrigateClassEnum.DeepSpaceCommon && t == FrigateClassEnum.DeepSpaceCommon)
+            else if (oldType != FrigateClassEnum.DeepSpaceCommon && newType == FrigateClassEnum.DeepSpaceCommon)
             {
                 // Switching into DeepSpaceCommon puts the first deep-space-common Primary trait in
                 // slot 0 and clears slots 1 to 4 to "^". First throws if the database has no such
@@ -258,13 +258,13 @@ public class FrigateWrapper : ModelsBase, IRenamable
                     JObject[Global.SaveContainerContext]!["PlayerStateData"]!["FleetFrigates"]![_index]!["TraitIDs"]![i] = "^";
                 }
             }
-            else if (testArray.Contains(oldType) && !testArray.Contains(t))
+            else if (specialClasses.Contains(oldType) && !specialClasses.Contains(newType))
             {
                 // When leaving a special class for a procedural one, slot 0 gets the first Primary
                 // trait of the matching stat type and slots 1 to 4 are cleared. Support maps to
                 // FuelCapacity and Diplomacy to Diplomatic. Any class outside these five throws
                 // NotImplementedException.
-                var traitType = t switch
+                var traitType = newType switch
                 {
                     FrigateClassEnum.Combat => FrigateStatTypeEnum.Combat,
                     FrigateClassEnum.Exploration => FrigateStatTypeEnum.Exploration,
@@ -283,12 +283,12 @@ public class FrigateWrapper : ModelsBase, IRenamable
                     JObject[Global.SaveContainerContext]!["PlayerStateData"]!["FleetFrigates"]![_index]!["TraitIDs"]![i] = "^";
                 }
             }
-            else if (!testArray.Contains(oldType) && !testArray.Contains(t))
+            else if (!specialClasses.Contains(oldType) && !specialClasses.Contains(newType))
             {
                 // Between two procedural classes only the primary slot is replaced, so the four
                 // secondary traits carry over. Reselecting the same special class matches no
                 // branch and leaves every trait as it is.
-                var traitType = t switch
+                var traitType = newType switch
                 {
                     FrigateClassEnum.Combat => FrigateStatTypeEnum.Combat,
                     FrigateClassEnum.Exploration => FrigateStatTypeEnum.Exploration,
@@ -303,7 +303,7 @@ public class FrigateWrapper : ModelsBase, IRenamable
                         t.Type == traitType && t.Strength == FrigateTraitStrengthEnum.Primary).Id;
             }
 
-            OnSetSaveProperty(t);
+            OnSetSaveProperty(newType);
             RaisePropertyChanged();
             // IsNonProcedural and all five trait selections derive from Type or TraitIDs, so
             // bindings are told to re-read them.
