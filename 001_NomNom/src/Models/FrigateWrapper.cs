@@ -182,10 +182,10 @@ public class FrigateWrapper : ModelsBase, IRenamable
             // Negative values, such as -1 from an empty selection, are ignored.
             if (value < 0) return;
 
-            var re = value.DenumerateTo<AlienRaceEnum>();
+            var race = value.DenumerateTo<AlienRaceEnum>();
 
-            JObject[Global.SaveContainerContext]!["PlayerStateData"]!["FleetFrigates"]![_index]!["Race"]!["AlienRace"] = re.ToString();
-            OnSetSaveProperty(re);
+            JObject[Global.SaveContainerContext]!["PlayerStateData"]!["FleetFrigates"]![_index]!["Race"]!["AlienRace"] = race.ToString();
+            OnSetSaveProperty(race);
             RaisePropertyChanged();
         }
     }
@@ -532,11 +532,11 @@ public class FrigateWrapper : ModelsBase, IRenamable
 
             if (IsOnExpedition)
             {
-                var ex = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetExpeditions[{GetExpeditionIndex()}]");
+                var expedition = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.FleetExpeditions[{GetExpeditionIndex()}]");
                 // An expedition whose NextEventToTrigger equals its event count has run every
                 // event. With 3 events and NextEventToTrigger at 3 the state is AwaitingDebrief.
                 // Expedition states take precedence over Damaged.
-                if (ex!["NextEventToTrigger"]?.Value<int>() == ex!["Events"]?.Count())
+                if (expedition!["NextEventToTrigger"]?.Value<int>() == expedition!["Events"]?.Count())
                     state = FrigateStateEnum.AwaitingDebrief;
                 else
                     state = FrigateStateEnum.OnExpedition;
