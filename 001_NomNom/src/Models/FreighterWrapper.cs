@@ -135,10 +135,10 @@ namespace NomNom.Models
                 // Matches on the enum name as text. SelectToken throws if more than one endpoint
                 // matches, and returns null if none does, in which case only the player field is
                 // written.
-                JToken? nameToken = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[?(@.TeleporterType == '{TeleporterTypeEnum.Freighter}')]");
-                if (nameToken is not null)
+                JToken? endpoint = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[?(@.TeleporterType == '{TeleporterTypeEnum.Freighter}')]");
+                if (endpoint is not null)
                 {
-                    nameToken["Name"] = token;
+                    endpoint["Name"] = token;
                 }
 
                 SetInternationalizationProperties();
