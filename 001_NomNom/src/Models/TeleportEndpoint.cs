@@ -9,7 +9,7 @@ namespace NomNom.Models
     /// </summary>
     public class TeleportEndpoint : ModelsBase, IRenamable
     {
-        private readonly bool _isBaseBuliding;
+        private readonly bool _isBaseBuilding;
         private string _displayName = string.Empty;
         private int _index;
         private int _realityIndex;
@@ -22,15 +22,15 @@ namespace NomNom.Models
         private int _planetIndex;
 
         /// <summary>
-        /// The index is the position in whichever array isBaseBuliding selects; it is shifted by
+        /// The index is the position in whichever array isBaseBuilding selects; it is shifted by
         /// RebuildIndex when earlier entries are removed.
         /// </summary>
-        public TeleportEndpoint(int index, bool isBaseBuliding)
+        public TeleportEndpoint(int index, bool isBaseBuilding)
         {
             _index = index;
-            _isBaseBuliding = isBaseBuliding;
+            _isBaseBuilding = isBaseBuilding;
 
-            if (isBaseBuliding)
+            if (isBaseBuilding)
             {
                 // format of PlayerStateData.BaseBuildingObjects[x].GalacticAddress
                 // is in a form of
@@ -66,27 +66,27 @@ namespace NomNom.Models
         /// from the cache.
         /// </summary>
         public int RealityIndex {
-            get => _isBaseBuliding ? _realityIndex : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.RealityIndex")!.Value<int>();
+            get => _isBaseBuilding ? _realityIndex : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.RealityIndex")!.Value<int>();
         }
 
         public int VoxelX {
-            get => _isBaseBuliding ? _voxelX : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.VoxelX")!.Value<int>();
+            get => _isBaseBuilding ? _voxelX : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.VoxelX")!.Value<int>();
         }
 
         public int VoxelY {
-            get => _isBaseBuliding ? _voxelY : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.VoxelY")!.Value<int>();
+            get => _isBaseBuilding ? _voxelY : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.VoxelY")!.Value<int>();
         }
 
         public int VoxelZ {
-            get => _isBaseBuliding ? _voxelZ : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.VoxelZ")!.Value<int>();
+            get => _isBaseBuilding ? _voxelZ : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.VoxelZ")!.Value<int>();
         }
 
         public int SolarSystemIndex {
-            get => _isBaseBuliding ? _solarSystemIndex : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.SolarSystemIndex")!.Value<int>();
+            get => _isBaseBuilding ? _solarSystemIndex : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.SolarSystemIndex")!.Value<int>();
         }
 
         public int PlanetIndex {
-            get => _isBaseBuliding ? _planetIndex : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.PlanetIndex")!.Value<int>();
+            get => _isBaseBuilding ? _planetIndex : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].UniverseAddress.GalacticAddress.PlanetIndex")!.Value<int>();
         }
 
         public string UniverseAddress => ConvertAddress.VoxelToUniverseAddress(RealityIndex, VoxelX, VoxelY, VoxelZ, SolarSystemIndex, PlanetIndex);
@@ -104,10 +104,10 @@ namespace NomNom.Models
         public string Name {
             // Base building objects have no name of their own and show their Type; a missing
             // endpoint name reads as empty.
-            get => _isBaseBuliding ? Type : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].Name")?.Value<string>() ?? string.Empty;
+            get => _isBaseBuilding ? Type : JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].Name")?.Value<string>() ?? string.Empty;
             set {
                 // Base building objects have no name to write; their index counts BaseBuildingObjects.
-                if (_isBaseBuliding)
+                if (_isBaseBuilding)
                     return;
 
                 // The name is adjusted by IRenamable before it is stored.
@@ -132,11 +132,11 @@ namespace NomNom.Models
 
         public int Index => _index;
 
-        public bool IsBaseBuildingObject => _isBaseBuliding;
+        public bool IsBaseBuildingObject => _isBaseBuilding;
 
         public JToken Position {
             get {
-                return _isBaseBuliding ?
+                return _isBaseBuilding ?
                     JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.BaseBuildingObjects[{_index}].Position") :
                     JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].Position");
             }
@@ -148,7 +148,7 @@ namespace NomNom.Models
         /// </summary>
         public JToken FacingAt {
             get {
-                return _isBaseBuliding ?
+                return _isBaseBuilding ?
                     JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.BaseBuildingObjects[{_index}].At") :
                     JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.TeleportEndpoints[{_index}].Facing");
             }
@@ -161,7 +161,7 @@ namespace NomNom.Models
 
         public override void SetInternationalizationProperties()
         {
-            if (_isBaseBuliding)
+            if (_isBaseBuilding)
             {
                 var id = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.BaseBuildingObjects[{_index}].ObjectID")?.Value<string>();
 
@@ -190,7 +190,7 @@ namespace NomNom.Models
         {
             removedIndex = _index;
 
-            ((JArray)JObject[Global.SaveContainerContext]!["PlayerStateData"]![_isBaseBuliding ? "BaseBuildingObjects" : "TeleportEndpoints"]!).RemoveAt(_index);
+            ((JArray)JObject[Global.SaveContainerContext]!["PlayerStateData"]![_isBaseBuilding ? "BaseBuildingObjects" : "TeleportEndpoints"]!).RemoveAt(_index);
             OnSetSaveProperty(removedIndex);
         }
 
