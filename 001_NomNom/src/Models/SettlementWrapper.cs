@@ -452,14 +452,14 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 			if (Global.SaveContainer.IsVersion570Beacon)
 				return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Population")?.Value<int>() ?? 0;
 			// Missing stats read as 0 rather than failing.
-			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{0}]")?.Value<int>() ?? 0;
+			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{(int)Enums.SettlementStatTypeEnum.Population}]")?.Value<int>() ?? 0;
 		}
 		set
 		{
 			if (Global.SaveContainer.IsVersion570Beacon)
 				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Population"] = value;
 			else
-				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][0] = value;
+				JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][(int)Enums.SettlementStatTypeEnum.Population] = value;
 			OnSetSaveProperty(value);
 			RaisePropertyChanged();
 		}
@@ -469,11 +469,11 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 	{
 		get
 		{
-			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{1}]")?.Value<int>() ?? 0;
+			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{(int)Enums.SettlementStatTypeEnum.Happiness}]")?.Value<int>() ?? 0;
 		}
 		set
 		{
-			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][1] = value;
+			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][(int)Enums.SettlementStatTypeEnum.Happiness] = value;
 			OnSetSaveProperty(value);
 			RaisePropertyChanged();
 		}
@@ -483,11 +483,11 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 	{
 		get
 		{
-			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{2}]")?.Value<int>() ?? 0;
+			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{(int)Enums.SettlementStatTypeEnum.Production}]")?.Value<int>() ?? 0;
 		}
 		set
 		{
-			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][2] = value;
+			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][(int)Enums.SettlementStatTypeEnum.Production] = value;
 			OnSetSaveProperty(value);
 			RaisePropertyChanged();
 		}
@@ -497,11 +497,11 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 	{
 		get
 		{
-			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{3}]")?.Value<int>() ?? 0;
+			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{(int)Enums.SettlementStatTypeEnum.Upkeep}]")?.Value<int>() ?? 0;
 		}
 		set
 		{
-			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][3] = value;
+			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][(int)Enums.SettlementStatTypeEnum.Upkeep] = value;
 			OnSetSaveProperty(value);
 			RaisePropertyChanged();
 		}
@@ -511,11 +511,11 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 	{
 		get
 		{
-			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{4}]")?.Value<int>() ?? 0;
+			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{(int)Enums.SettlementStatTypeEnum.Sentinels}]")?.Value<int>() ?? 0;
 		}
 		set
 		{
-			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][4] = value;
+			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][(int)Enums.SettlementStatTypeEnum.Sentinels] = value;
 			OnSetSaveProperty(value);
 			RaisePropertyChanged();
 		}
@@ -525,11 +525,11 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 	{
 		get
 		{
-			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{5}]")?.Value<int>() ?? 0;
+			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{(int)Enums.SettlementStatTypeEnum.Debt}]")?.Value<int>() ?? 0;
 		}
 		set
 		{
-			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][5] = value;
+			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][(int)Enums.SettlementStatTypeEnum.Debt] = value;
 			OnSetSaveProperty(value);
 			RaisePropertyChanged();
 		}
@@ -539,11 +539,11 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 	{
 		get
 		{
-			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{6}]")?.Value<int>() ?? 0;
+			return JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].Stats[{(int)Enums.SettlementStatTypeEnum.Alert}]")?.Value<int>() ?? 0;
 		}
 		set
 		{
-			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][6] = value;
+			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["Stats"][(int)Enums.SettlementStatTypeEnum.Alert] = value;
 			OnSetSaveProperty(value);
 			RaisePropertyChanged();
 		}
