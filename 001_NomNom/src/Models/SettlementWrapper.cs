@@ -553,14 +553,14 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 	{
 		get
 		{
-			var stat = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].PendingJudgementType.SettlementJudgementType")?.Value<string>();
-			if (stat is null)
+			var judgementType = JObject.SelectToken($"{Global.SaveContainerContext}.PlayerStateData.SettlementStatesV2[{_index}].PendingJudgementType.SettlementJudgementType")?.Value<string>();
+			if (judgementType is null)
 				return -1;
 			try
 			{
 				// Turns the stored enum name into its number. A name that does not match yields
 				// -1, the same as an absent value.
-				return (int)stat.DehumanizeToString<Enums.SettlementJudgementTypeEnum>();
+				return (int)judgementType.DehumanizeToString<Enums.SettlementJudgementTypeEnum>();
 			}
 			catch (Humanizer.NoMatchFoundException)
 			{
@@ -571,9 +571,9 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 		{
 			// Converts the number back to the enum and stores its name, the same form the getter
 			// parses.
-			var stat = value.DenumerateTo<Enums.SettlementJudgementTypeEnum>();
-			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["PendingJudgementType"]["SettlementJudgementType"] = stat.ToString();
-			OnSetSaveProperty(stat);
+			var judgementType = value.DenumerateTo<Enums.SettlementJudgementTypeEnum>();
+			JObject[Global.SaveContainerContext]["PlayerStateData"]["SettlementStatesV2"][_index]["PendingJudgementType"]["SettlementJudgementType"] = judgementType.ToString();
+			OnSetSaveProperty(judgementType);
 			RaisePropertyChanged();
 		}
 	}
