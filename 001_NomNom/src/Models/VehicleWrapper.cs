@@ -140,7 +140,7 @@ public class VehicleWrapper : InventoryModelsBase, IRenamable
 
     protected override void FillInventories()
     {
-        var inventories = new List<(string container, string stub, int index)>()
+        var inventories = new List<(string container, string property, int index)>()
         {
             ($"Vehicle{_index}", "Inventory", _index),
         };
