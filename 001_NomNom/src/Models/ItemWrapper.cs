@@ -40,7 +40,7 @@ namespace NomNom.Models
         /// <summary>
         /// When Data is null, null is passed to GetItemImage.
         /// </summary>
-        public System.Windows.Media.Imaging.BitmapSource Icon => (dynamic)Global.GetItemImage(Data?.Icon);
+        public System.Windows.Media.Imaging.BitmapSource Icon => Global.GetItemImage(Data?.Icon);
         public string TwitchId => Data?.UnlockableTwitchRewardData?.TwitchId;
         #endregion
 
