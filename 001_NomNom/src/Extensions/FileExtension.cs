@@ -101,7 +101,7 @@ public static class FileExtension
         using var memoryStream = new MemoryStream(binary);
         // Declared after the stream, so it is disposed first and the stream outlives it.
         using var bitmap = new Bitmap(memoryStream);
-        ((Image)bitmap).Save(path, ImageFormat.Png);
+        bitmap.Save(path, ImageFormat.Png);
     }
 
     public static void WriteText(string path, string content)
