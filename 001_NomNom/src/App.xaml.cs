@@ -374,10 +374,10 @@ namespace NomNom
 
         public static int GetIndexFromEnumName( Type typeofEnum, string name )
         {
-            string[] array = Enum.GetNames( typeofEnum );
-            for (var i = 0; i < array.Length; i++)
+            string[] names = Enum.GetNames( typeofEnum );
+            for (var i = 0; i < names.Length; i++)
             {
-                if (string.Equals( array[i], name, StringComparison.OrdinalIgnoreCase )) return i;
+                if (string.Equals( names[i], name, StringComparison.OrdinalIgnoreCase )) return i;
             }
 
             return -1;
