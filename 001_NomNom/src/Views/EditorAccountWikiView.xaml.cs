@@ -52,9 +52,9 @@ public partial class EditorAccountWikiView : UserControl
 
     #endregion
 
-    private void OpenItemDetailsWindow(WikiWrapper inventoryItem)
+    private void OpenItemDetailsWindow(WikiWrapper topic)
     {
-        var window = new ItemDetailsWindow(inventoryItem);
+        var window = new ItemDetailsWindow(topic);
         window.ShowDialog();
     }
 }
