@@ -51,7 +51,7 @@ namespace NomNom
         protected override void RegisterTypes( IContainerRegistry containerRegistry )
         {
             // One aggregator for the program: the one Settings and the models publish through, not the container's own.
-            containerRegistry.RegisterInstance( Global.EventAgregator );
+            containerRegistry.RegisterInstance( Global.EventAggregator );
 
             containerRegistry.RegisterDialog<AboutDialog, AboutDialogViewModel>();
             containerRegistry.RegisterDialog<AssistantTransferDialog, AssistantTransferDialogViewModel>();
@@ -117,7 +117,7 @@ namespace NomNom
             Directory.CreateDirectory( Path.GetFullPath( "modding" ) );
 
             CreateLogger();
-            Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe( OnSettingsChanged );
+            Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe( OnSettingsChanged );
             Log.Information( $"Starting session {Settings.SessionCount}..." );
 
             AutoUpdater.RunUpdateAsAdmin = false;

@@ -24,7 +24,7 @@ namespace NomNom
         /// <summary>
         /// Created with the class, before Prism's container exists, because Settings publishes through it from the start.
         /// </summary>
-        public static IEventAggregator EventAgregator { get; } = new EventAggregator();
+        public static IEventAggregator EventAggregator { get; } = new EventAggregator();
 
         /// <summary>
         /// Opens the address stored under the resource key, or the argument itself when no resource has that name.

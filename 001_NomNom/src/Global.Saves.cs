@@ -50,7 +50,7 @@ namespace NomNom
             if (AccountContainer is { IsSynced: false } account)
                 Platform?.Write( account );
 
-            EventAgregator.GetEvent<SavedEvent>().Publish();
+            EventAggregator.GetEvent<SavedEvent>().Publish();
         }
 
         /// <summary>

@@ -179,7 +179,7 @@ public static class Settings
 			Properties.Settings.Default["ModeAdvanced"] = value;
 			Properties.Settings.Default.Save();
 
-			Global.EventAgregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeAdvanced));
+			Global.EventAggregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeAdvanced));
 		}
 	}
 
@@ -229,7 +229,7 @@ public static class Settings
 			Properties.Settings.Default["ModeDebug"] = value;
 			Properties.Settings.Default.Save();
 
-			Global.EventAgregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeDebug));
+			Global.EventAggregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeDebug));
 		}
 	}
 
@@ -255,7 +255,7 @@ public static class Settings
 			Properties.Settings.Default["ModeRestriction"] = value.Humanize();
 			Properties.Settings.Default.Save();
 
-			Global.EventAgregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeRestriction));
+			Global.EventAggregator.GetEvent<SettingsChangedEvent>().Publish(nameof(ModeRestriction));
 		}
 	}
 
@@ -355,8 +355,8 @@ public static class Settings
 			Properties.Settings.Default["PathSave"] = value;
 			Properties.Settings.Default.Save();
 
-			Global.EventAgregator.GetEvent<MainPropertyChangedEvent>().Publish("Path");
-			Global.EventAgregator.GetEvent<SavePathChangedEvent>().Publish();
+			Global.EventAggregator.GetEvent<MainPropertyChangedEvent>().Publish("Path");
+			Global.EventAggregator.GetEvent<SavePathChangedEvent>().Publish();
 		}
 	}
 

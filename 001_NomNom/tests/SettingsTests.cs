@@ -17,7 +17,7 @@ public class SettingsTests
     {
         Settings.ApplyProvider();
         var changed = new List<string?>();
-        Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(changed.Add, keepSubscriberReferenceAlive: true);
+        Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(changed.Add, keepSubscriberReferenceAlive: true);
 
         Settings.ModeAdvanced = true;
         Settings.ModeDebug = true;

@@ -23,7 +23,7 @@ public class WriteTests
         var save = CreateSave();
         var saved = 0;
         Action onSaved = () => saved++;
-        Global.EventAgregator.GetEvent<SavedEvent>().Subscribe(onSaved);
+        Global.EventAggregator.GetEvent<SavedEvent>().Subscribe(onSaved);
 
         new Suit().Energy = 42;
         Global.GetItem("^METAL_PLATE")!.IsAccountSeen = true;

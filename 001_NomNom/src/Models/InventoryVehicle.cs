@@ -37,7 +37,7 @@ namespace NomNom.Models
             Load();
 
             // Delivered on the UI thread, because the handler raises PropertyChanged.
-            Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, Prism.Events.ThreadOption.UIThread);
+            Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, Prism.Events.ThreadOption.UIThread);
             SetInternationalizationProperties();
         }
 

@@ -252,7 +252,7 @@ namespace NomNom.ViewModels
             foreach (var format in libNOM.collect.BaseCollection.SUPPORTED_FORMATS) ExportTypes.Add(format.ToString());
             SelectedExportType = ExportTypes.Last();
 
-            Global.EventAgregator
+            Global.EventAggregator
                 .GetEvent<SettingsChangedEvent>()
                 .Subscribe(OnSettingsChangedEvent, threadOption: ThreadOption.UIThread);
 

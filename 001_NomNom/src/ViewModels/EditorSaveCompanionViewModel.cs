@@ -112,7 +112,7 @@ public class EditorSaveCompanionViewModel : ModelsBase
         SelectedExportType = ExportTypes.Last();
 
         // Delivered on the UI thread so RaiseCanExecuteChanged can update bound controls.
-        Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
+        Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
         SetInternationalizationProperties();
     }
 

@@ -2172,7 +2172,7 @@ namespace NomNom.ViewModels
             SelectedExportType = ExportTypes.Last();
 
             // UIThread delivery lets the handler raise CanExecuteChanged on the dispatcher thread.
-            Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, Prism.Events.ThreadOption.UIThread);
+            Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, Prism.Events.ThreadOption.UIThread);
             // On this first call the method also fills the galaxy, player state, teleporter type
             // and place type lists.
             SetInternationalizationProperties();

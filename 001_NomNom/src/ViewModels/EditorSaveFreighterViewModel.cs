@@ -159,7 +159,7 @@ namespace NomNom.ViewModels
 
             // The handler touches bound properties and command state, so it is marshalled to the
             // UI thread.
-            Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
+            Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
             SetInternationalizationProperties();
         }
 

@@ -168,7 +168,7 @@ namespace NomNom.ViewModels
 			SelectedExportType = ExportTypes.Last().ToString();
 
 			// Delivered on the UI thread because RaiseCanExecuteChanged updates bound controls.
-			Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
+			Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
 
 			SetInternationalizationProperties();
 		}

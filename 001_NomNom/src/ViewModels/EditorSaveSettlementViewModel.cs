@@ -115,7 +115,7 @@ public class EditorSaveSettlementViewModel : ModelsBase
 
         // The handler runs on the UI thread because it raises CanExecuteChanged for a bound
         // command.
-        Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
+        Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
 
         SetInternationalizationProperties();
     }

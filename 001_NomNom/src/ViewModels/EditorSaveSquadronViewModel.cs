@@ -122,7 +122,7 @@ public class EditorSaveSquadronViewModel : ModelsBase
         SelectedExportType = ExportTypes.Last();
 
         // The handler runs on the UI thread because it raises notifications for bound members.
-        Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
+        Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
 
         SetInternationalizationProperties();
     }

@@ -278,7 +278,7 @@ namespace NomNom.ViewModels
 
             // Prism holds a weak reference here because keepSubscriberReferenceAlive is false, so
             // this subscription does not keep the view model alive.
-            Global.EventAgregator!.GetEvent<SettingsChangedEvent>()
+            Global.EventAggregator!.GetEvent<SettingsChangedEvent>()
                                   .Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread, false);
 
             this.SetInternationalizationProperties();

@@ -105,7 +105,7 @@ namespace NomNom.ViewModels
             SelectedExportType = ExportTypes.Last().ToString();
 
             // Weak subscription on the UI thread, so this view model is not kept alive by it.
-            Global.EventAgregator!.GetEvent<SettingsChangedEvent>()
+            Global.EventAggregator!.GetEvent<SettingsChangedEvent>()
                                   .Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread, false);
         }
         #endregion

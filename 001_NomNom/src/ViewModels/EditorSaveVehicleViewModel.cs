@@ -131,7 +131,7 @@ public class EditorSaveVehicleViewModel : ModelsBase
 
         // Delivered on the UI thread because the handler raises CanExecuteChanged on a bound
         // command.
-        Global.EventAgregator.GetEvent<SettingsChangedEvent>()
+        Global.EventAggregator.GetEvent<SettingsChangedEvent>()
             .Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
 
         SetInternationalizationProperties();

@@ -247,7 +247,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
         SelectedExportType = ExportTypes.Last().ToString();
 
         // Subscribe to events after all other operations are done.
-        Global.EventAgregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
+        Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
 
         SetInternationalizationProperties();
     }

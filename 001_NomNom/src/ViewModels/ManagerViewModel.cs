@@ -39,7 +39,7 @@ public class ManagerViewModel : BindableBase
             Open();
 
         // A folder set in the welcome or settings dialog is shown and opened here.
-        Global.EventAgregator.GetEvent<SavePathChangedEvent>().Subscribe(OnSavePathChanged, ThreadOption.UIThread);
+        Global.EventAggregator.GetEvent<SavePathChangedEvent>().Subscribe(OnSavePathChanged, ThreadOption.UIThread);
     }
 
     private void OnSavePathChanged()
