@@ -87,7 +87,7 @@ namespace NomNom
             };
         }
 
-        public static bool IsUnivereAddressValid( string? universeAddress ) => IsValid( UniverseAddressToVoxel( universeAddress ) );
+        public static bool IsUniverseAddressValid( string? universeAddress ) => IsValid( UniverseAddressToVoxel( universeAddress ) );
 
         public static bool IsGalacticAddressValid( string? galacticAddress ) => IsValid( GalacticAddressToVoxel( galacticAddress ) );
 

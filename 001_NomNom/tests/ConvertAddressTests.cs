@@ -34,7 +34,7 @@ public class ConvertAddressTests
         var chained = ConvertAddress.SignalBoosterToVoxel(ConvertAddress.VoxelToSignalBooster(portal.VoxelX!.Value, portal.VoxelY!.Value, portal.VoxelZ!.Value, portal.SolarSystemIndex!.Value));
         Assert.Equal(ConvertAddress.VoxelToUniverseAddress(reality, x, y, z, system), ConvertAddress.VoxelToUniverseAddress(reality, chained.VoxelX!.Value, chained.VoxelY!.Value, chained.VoxelZ!.Value, chained.SolarSystemIndex!.Value));
 
-        Assert.True(ConvertAddress.IsUnivereAddressValid(ConvertAddress.VoxelToUniverseAddress(reality, x, y, z, system, planet)));
+        Assert.True(ConvertAddress.IsUniverseAddressValid(ConvertAddress.VoxelToUniverseAddress(reality, x, y, z, system, planet)));
         Assert.True(ConvertAddress.IsGalacticAddressValid(ConvertAddress.VoxelToGalacticAddress(x, y, z, system, planet)));
         Assert.True(ConvertAddress.IsPortalCodeValid(ConvertAddress.VoxelToPortalCode(x, y, z, system, planet)));
         Assert.True(ConvertAddress.IsSignalBoosterValid(ConvertAddress.VoxelToSignalBooster(x, y, z, system)));
@@ -69,8 +69,8 @@ public class ConvertAddressTests
     [Fact]
     public void Text_out_of_form_or_coordinates_out_of_range_are_rejected()
     {
-        Assert.False(ConvertAddress.IsUnivereAddressValid("41230A01002FFF"));
-        Assert.False(ConvertAddress.IsUnivereAddressValid("0x141230A01002FFF"));
+        Assert.False(ConvertAddress.IsUniverseAddressValid("41230A01002FFF"));
+        Assert.False(ConvertAddress.IsUniverseAddressValid("0x141230A01002FFF"));
         Assert.False(ConvertAddress.IsGalacticAddressValid("0x"));
         Assert.False(ConvertAddress.IsSignalBoosterValid("07FE:0080:0801"));
         Assert.False(ConvertAddress.IsSignalBoosterValid("07FE-0080-0801-0123"));

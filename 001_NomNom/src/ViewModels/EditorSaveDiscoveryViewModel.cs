@@ -1968,7 +1968,7 @@ namespace NomNom.ViewModels
         {
             get
             {
-                return ConvertAddress.IsUnivereAddressValid(DestinationUniverseAddress);
+                return ConvertAddress.IsUniverseAddressValid(DestinationUniverseAddress);
             }
         }
 
