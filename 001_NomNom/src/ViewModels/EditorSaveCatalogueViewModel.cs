@@ -126,7 +126,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
         }
     }
 
-    public bool HideAlternativeBuilindg
+    public bool HideAlternativeBuilding
     {
         get => _hideAlternativeBuildingParts;
         set
@@ -249,7 +249,7 @@ public class EditorSaveCatalogueViewModel : EditorAccountViewModelsBase
     {
         // Returning false hides anything in the view that is not an ItemWrapper.
         if (sender is not ItemWrapper item) return false;
-        if (HideAlternativeBuilindg && ITEMS_ALTERNATIVES.Contains(item.Id)) return false;
+        if (HideAlternativeBuilding && ITEMS_ALTERNATIVES.Contains(item.Id)) return false;
         if (HideSeasonProducts && ITEMS_SEASON.Contains(item.Id)) return false;
         // An empty filter text matches every name, because Contains with an empty string is true.
         return item.Name.Contains(_filterProducts, StringComparison.CurrentCultureIgnoreCase);
