@@ -13,7 +13,7 @@ namespace NomNom.ViewModels;
 public class EditorSaveViewModel
 {
 
-    public bool HasExpediton => Global.SaveContainer.HasActiveExpedition;
+    public bool HasExpedition => Global.SaveContainer.HasActiveExpedition;
 
     public bool HasBase => Global.SaveContainer.HasBase;
 
