@@ -497,7 +497,7 @@ namespace NomNom.ViewModels
                 SetValue("TRA_STANDING", value);
                 OnSetSaveProperty(value);
                 RaisePropertyChanged();
-                RaisePropertyChanged(nameof(TraStandingNextRankAt));
+                RaisePropertyChanged(nameof(TraStandingNextRankIn));
                 RaisePropertyChanged(nameof(TraStandingProgress));
                 RaisePropertyChanged(nameof(IsTraStandingMax));
 
@@ -509,7 +509,7 @@ namespace NomNom.ViewModels
         /// The standing required to reach the next rank, or -1
         /// if there are no more ranks available
         /// </summary>
-        public int TraStandingNextRankAt => (int)GetNextRankIn("TRA_STANDING", TraStanding);
+        public int TraStandingNextRankIn => (int)GetNextRankIn("TRA_STANDING", TraStanding);
 
         /// <summary>
         /// Human-readable progress bar information
@@ -532,7 +532,7 @@ namespace NomNom.ViewModels
                 SetValue("TDONE_MISSIONS", value);
                 OnSetSaveProperty(value);
                 RaisePropertyChanged();
-                RaisePropertyChanged(nameof(TdoneMissionsNextRankAt));
+                RaisePropertyChanged(nameof(TdoneMissionsNextRankIn));
                 RaisePropertyChanged(nameof(TdoneMissionsProgress));
                 RaisePropertyChanged(nameof(IsTdoneMissionsMax));
 
@@ -544,7 +544,7 @@ namespace NomNom.ViewModels
         /// The value necessary to reach the next rank, or -1
         /// if there are no more ranks available
         /// </summary>
-        public int TdoneMissionsNextRankAt => (int)GetNextRankIn("TDONE_MISSIONS", TdoneMissions);
+        public int TdoneMissionsNextRankIn => (int)GetNextRankIn("TDONE_MISSIONS", TdoneMissions);
 
         /// <summary>
         /// Human-readable progress bar information
