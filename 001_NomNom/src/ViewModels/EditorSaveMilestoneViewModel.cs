@@ -1578,7 +1578,7 @@ namespace NomNom.ViewModels
         /// <summary>
         /// The number of flora Nomad has discovered
         /// </summary>
-        public long DisFlora
+        public long DiscFlora
         {
             get => (long)GetValue("DISC_FLORA");
             set
@@ -1586,9 +1586,9 @@ namespace NomNom.ViewModels
                 SetValue("DISC_FLORA", value);
                 OnSetSaveProperty(value);
                 RaisePropertyChanged();
-                RaisePropertyChanged(nameof(DisFloraNextRankIn));
-                RaisePropertyChanged(nameof(DisFloraProgress));
-                RaisePropertyChanged(nameof(IsDisFloraMax));
+                RaisePropertyChanged(nameof(DiscFloraNextRankIn));
+                RaisePropertyChanged(nameof(DiscFloraProgress));
+                RaisePropertyChanged(nameof(IsDiscFloraMax));
 
                 SetInternationalizationProperties();
             }
@@ -1598,17 +1598,17 @@ namespace NomNom.ViewModels
         /// The number required to reach the next rank, or -1 if there
         /// are no more ranks available
         /// </summary>
-        public int DisFloraNextRankIn => (int)GetNextRankIn("DISC_FLORA", DisFlora);
+        public int DiscFloraNextRankIn => (int)GetNextRankIn("DISC_FLORA", DiscFlora);
 
         /// <summary>
         /// Human-readable progress bar information
         /// </summary>
-        public string DisFloraProgress { get; private set; }
+        public string DiscFloraProgress { get; private set; }
 
         /// <summary>
         /// Whether or not this stat is maxed out
         /// </summary>
-        public bool IsDisFloraMax => !IsWaypoint || IsWaypoint && GetNextRankIn("DISC_FLORA", DisFlora) == -1;
+        public bool IsDiscFloraMax => !IsWaypoint || IsWaypoint && GetNextRankIn("DISC_FLORA", DiscFlora) == -1;
 
         #endregion
 
@@ -2477,8 +2477,8 @@ namespace NomNom.ViewModels
             RareScannedProgress = StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("RARE_SCANNED", RareScanned), Global.GetDatabase().LeveledStats["RARE_SCANNED"].Levels.Length - 1);
             RaisePropertyChanged(nameof(RareScannedProgress));
 
-            DisFloraProgress = IsWaypoint ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("DISC_FLORA", DisFlora), Global.GetDatabase().LeveledStats["DISC_FLORA"].Levels.Length - 1) : "";
-            RaisePropertyChanged(nameof(DisFloraProgress));
+            DiscFloraProgress = IsWaypoint ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("DISC_FLORA", DiscFlora), Global.GetDatabase().LeveledStats["DISC_FLORA"].Levels.Length - 1) : "";
+            RaisePropertyChanged(nameof(DiscFloraProgress));
 
             PirateStandProgress = IsEchoes ? StaticI18N.GetTranslation(I18N_PROGRESS, 0, GetRank("PIRATE_STAND", PirateStand), Global.GetDatabase().LeveledStats["PIRATE_STAND"].Levels.Length - 1) : "";
             RaisePropertyChanged(nameof(PirateStandProgress));
