@@ -155,7 +155,7 @@ namespace NomNom.ViewModels
             }
             // The last supported format is the default. This needs SUPPORTED_FORMATS to be
             // non-empty, or Last throws.
-            SelectedExportType = ExportTypes.Last().ToString();
+            SelectedExportType = ExportTypes.Last();
 
             // The handler touches bound properties and command state, so it is marshalled to the
             // UI thread.

@@ -165,7 +165,7 @@ namespace NomNom.ViewModels
 			}
 
 			// The default export format is the last one in SUPPORTED_FORMATS.
-			SelectedExportType = ExportTypes.Last().ToString();
+			SelectedExportType = ExportTypes.Last();
 
 			// Delivered on the UI thread because RaiseCanExecuteChanged updates bound controls.
 			Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);

@@ -274,7 +274,7 @@ namespace NomNom.ViewModels
                 ExportTypes.Add(value.ToString());
             // The default export format is the last supported one. This throws if
             // SUPPORTED_FORMATS is empty.
-            SelectedExportType = ExportTypes.Last().ToString();
+            SelectedExportType = ExportTypes.Last();
 
             // Prism holds a weak reference here because keepSubscriberReferenceAlive is false, so
             // this subscription does not keep the view model alive.

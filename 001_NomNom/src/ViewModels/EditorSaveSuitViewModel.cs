@@ -102,7 +102,7 @@ namespace NomNom.ViewModels
                 ExportTypes.Add(value.ToString());
             // The default export format is the last supported one. This throws if
             // SUPPORTED_FORMATS is empty.
-            SelectedExportType = ExportTypes.Last().ToString();
+            SelectedExportType = ExportTypes.Last();
 
             // Weak subscription on the UI thread, so this view model is not kept alive by it.
             Global.EventAggregator!.GetEvent<SettingsChangedEvent>()

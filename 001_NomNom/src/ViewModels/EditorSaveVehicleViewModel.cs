@@ -127,7 +127,7 @@ public class EditorSaveVehicleViewModel : ModelsBase
 
         // Defaults to the last supported format. Last() throws if libNOM.collect reports no
         // formats.
-        SelectedExportType = ExportTypes.Last().ToString();
+        SelectedExportType = ExportTypes.Last();
 
         // Delivered on the UI thread because the handler raises CanExecuteChanged on a bound
         // command.

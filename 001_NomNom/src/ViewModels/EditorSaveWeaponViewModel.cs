@@ -244,7 +244,7 @@ public class EditorSaveWeaponViewModel : ModelsBase
         }
         // Last() throws if no export format is supported. By default the last supported format is
         // chosen.
-        SelectedExportType = ExportTypes.Last().ToString();
+        SelectedExportType = ExportTypes.Last();
 
         // Subscribe to events after all other operations are done.
         Global.EventAggregator.GetEvent<SettingsChangedEvent>().Subscribe(OnSettingsChangedEvent, ThreadOption.UIThread);
