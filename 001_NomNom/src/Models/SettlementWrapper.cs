@@ -689,7 +689,7 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 				Perks[i] = new TraitComboBoxMapper
 				{
 					DisplayColor = perk.IsNegative ? System.Drawing.Color.IndianRed.Name : System.Drawing.Color.RoyalBlue.Name,
-					DisplayName = $"{StaticI18N.GetTranslation(perk.Name)}{" (" + string.Join(", ", statChanges)}{')'}",
+					DisplayName = $"{StaticI18N.GetTranslation(perk.Name)} ({string.Join(", ", statChanges)})",
 					Id = perk.Id
 				};
 			}
@@ -707,7 +707,7 @@ public class SettlementWrapper : InventoryModelsBase, IRenamable
 				Perks.Add(new TraitComboBoxMapper
 				{
 					DisplayColor = perk.IsNegative ? System.Drawing.Color.IndianRed.Name : System.Drawing.Color.RoyalBlue.Name,
-					DisplayName = $"{StaticI18N.GetTranslation(perk.Name)}{" (" + string.Join(", ", statChanges)}{')'}",
+					DisplayName = $"{StaticI18N.GetTranslation(perk.Name)} ({string.Join(", ", statChanges)})",
 					Id = perk.Id
 				});
 			}
