@@ -218,17 +218,17 @@ namespace NomNom
             {
                 string? argOutPlatform = GetArgValue( args, new[] {"platform", "f"} );
 
-                bool stringIsPC = new[] {"gog.com", "gogcom", "gog"}.Contains( argOutPlatform );
+                bool stringIsGog = new[] {"gog.com", "gogcom", "gog"}.Contains( argOutPlatform );
                 bool stringIsXbox = new[] {"microsoft", "ms", "xbox", "xb", "x"}.Contains( argOutPlatform );
                 bool stringIsPlaystation = new[] {"sony", "playstation", "ps", "ps4"}.Contains( argOutPlatform );
                 bool stringIsSteam = new[] {"steam", "st"}.Contains( argOutPlatform );
                 bool stringIsSwitch = new[] {"nintendo", "switch", "sw"}.Contains( argOutPlatform );
 
-                if (new[] {stringIsPC, stringIsXbox, stringIsPlaystation, stringIsSteam, stringIsSwitch}.All( b => !b ))
+                if (new[] {stringIsGog, stringIsXbox, stringIsPlaystation, stringIsSteam, stringIsSwitch}.All( b => !b ))
                     throw new InvalidOperationException( $"No output platform specified where to convert to!" );
 
                 var platform = PlatformEnum.Unknown;
-                if (stringIsPC) platform = PlatformEnum.Gog;
+                if (stringIsGog) platform = PlatformEnum.Gog;
                 else if (stringIsXbox) platform = PlatformEnum.Microsoft;
                 else if (stringIsPlaystation) platform = PlatformEnum.Playstation;
                 else if (stringIsSteam) platform = PlatformEnum.Steam;
