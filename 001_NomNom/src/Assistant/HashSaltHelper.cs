@@ -41,7 +41,7 @@ public static class HashSaltHelper
     {
         using var md5 = MD5.Create();
 
-        byte[] plainTextWithSaltBytes = new byte[checked(plainText.Count + salt.Count)];
+        byte[] plainTextWithSaltBytes = new byte[plainText.Count + salt.Count];
 
         for (int i = 0; i < plainText.Count; ++i)
         {
@@ -50,7 +50,7 @@ public static class HashSaltHelper
 
         for (int i = 0; i < salt.Count; ++i)
         {
-            plainTextWithSaltBytes[checked(plainText.Count + i)] = salt[i];
+            plainTextWithSaltBytes[plainText.Count + i] = salt[i];
         }
 
         return md5.ComputeHash(plainTextWithSaltBytes);

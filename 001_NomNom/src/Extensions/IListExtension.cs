@@ -21,7 +21,7 @@ public static class IListExtension
         {
             self.Add(item);
         }
-        else if (self[checked(self.Count - 1)].CompareTo(item) <= 0)
+        else if (self[self.Count - 1].CompareTo(item) <= 0)
         {
             self.Add(item);
         }

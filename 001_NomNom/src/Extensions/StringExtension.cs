@@ -58,7 +58,7 @@ public static class StringExtension
     {
         // The "+ 2" leaves room for a "0x" prefix on top of the maximum digits.
         return !string.IsNullOrWhiteSpace(self)
-            && self.Length <= checked(Global.GetDatabase().Globals.Seeds.MaxHexLength + 2L)
+            && self.Length <= Global.GetDatabase().Globals.Seeds.MaxHexLength + 2L
             && self.IsHex();
     }
 
